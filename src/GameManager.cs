@@ -708,7 +708,7 @@ public class GameManager : MonoBehaviour {
 		if (power == PowerUp.None) {
 			return;
 		} else {
-			GameObject go = ObjectPool.Instance.GetObjectForType (MapController [MapIndex].powerUpList [UnityEngine.Random.Range (0, MapController [MapIndex].powerUpList.Count)].ToString ());
+			GameObject go = ObjectPool.Instance.GetObjectForType (power.ToString ());
 			go.transform.position = new Vector3 (-SizeSquare + posX * SizeSquare, PosYCollectItem, rowIndex * SizeSquare);
 			squareRow.Squares [posX] = SquareState.Collected;
 			posList.Remove (posX);

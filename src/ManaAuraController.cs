@@ -14,6 +14,7 @@ public class ManaAuraController : SkillController
 	protected override void LoadSkillIndex()
 	{
 		playerController.ManaRegen = (SkillValue + 100) / 100f;
+		StartCoroutine(InvokeBuffPack());
 	}
 
 	/// <summary>

@@ -69,7 +69,7 @@ public class SpiritController : MonoBehaviour
 				this.playerController.CurrentHP += component.HPRegen;
 				// The XP gain uses BonusXP before its increment. With BonusXP 2 and enemy XP 5,
 				// the player gains 7, and BonusXP becomes 3, capped at maxBonusXP.
-				this.playerController.CurrentXP += component.XP + (float)this.playerController.BonusXP;
+				this.playerController.CurrentXP += component.XP + this.playerController.BonusXP;
 				if (this.playerController.CurrentHP > this.playerController.MaxHP)
 				{
 					this.playerController.CurrentHP = this.playerController.MaxHP;

@@ -29,6 +29,9 @@ public class ChaseEnemyController : EnemyController {
 			t -= Time.deltaTime;
 			yield return null;
 		}
+		// This OnEnable hides the base one, so the count and list that DieAction would free are freed here.
+		GameManager.Instance.CountEnemy--;
+		GameManager.Instance.EnemyList.Remove (gameObject);
 		GameObject effect = ObjectPool.Instance.GetObjectForType (deathEffect.ToString ());
 		effect.transform.position = transform.position;
 		ObjectPool.Instance.PoolObject(gameObject);

@@ -18,8 +18,8 @@ public class ShieldBuffController : SkillController
 		StartCoroutine (InvokeBuffPack ());
 	}
 	/// <summary>
-	/// Unlike the other buffs, this icon shows its text: the current shield count, read at the
-	/// moment the icon is shown.
+	/// Unlike the other buffs, this icon shows its text: the current shield count, which the
+	/// badge then follows.
 	/// </summary>
 	private IEnumerator InvokeBuffPack()
 	{
@@ -50,7 +50,7 @@ public class ShieldBuffController : SkillController
 			newBuff = ObjectPool.Instance.GetObjectForType ("BuffPack");
 			_buffPackController = newBuff.GetComponent<BuffPackController> ();
 			_buffPackController.isShowText = true;
-			_buffPackController.Type = TypeBuff.Stack;
+			_buffPackController.Type = TypeBuff.Shield;
 			newBuff.transform.SetParent (BuffPanel);
 			newBuff.transform.localScale = Vector3.one;
 			newBuff.transform.Find ("Icon").GetComponent<Image> ().sprite = SkillIcon;

@@ -43,7 +43,7 @@ public class ShieldPowerController : CollectObjectController {
 			newBuff = ObjectPool.Instance.GetObjectForType("BuffPack");
 			buffPackController = newBuff.GetComponent<BuffPackController>();
 			buffPackController.isShowText = true;
-			buffPackController.Type = TypeBuff.Stack;
+			buffPackController.Type = TypeBuff.Shield;
 			newBuff.transform.SetParent(BuffPanel, true);
 			newBuff.transform.localScale = Vector3.one;
 			buffPackController.icon.sprite = powerIcon;

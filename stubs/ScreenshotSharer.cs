@@ -1,0 +1,34 @@
+// Stand-in for screen capture and clip recording: a blank screen-sized texture and an empty clip.
+using UnityEngine;
+using EasyMobile;
+
+public class ScreenshotSharer : MonoBehaviour
+{
+    /// <summary>
+    /// Single instance kept across scene loads.
+    /// </summary>
+    public static ScreenshotSharer Instance { get; private set; }
+
+    public bool disableSharing = false;
+
+    public Texture2D CapturedScreenshot
+    {
+        get { return new Texture2D(Screen.width, Screen.height); }
+    }
+
+    public AnimatedClip RecordedClip
+    {
+        get { return new AnimatedClip(); }
+    }
+
+    void Awake()
+    {
+        if (Instance)
+            DestroyImmediate(gameObject);
+        else
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+    }
+}

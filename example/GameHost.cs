@@ -93,8 +93,7 @@ public class GameHost
 				float seconds;
 				if (w.Length < 2 || !float.TryParse(w[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return Help;
 				EngineHost.Run(seconds);
-				result = "waited " + seconds + " s";
-				break;
+				return "waited " + seconds + " s";
 			default:
 				return Help;
 			}
@@ -139,8 +138,15 @@ public class GameHost
 				+ string.Join(" ", Live.Where(g => g.GetComponent<Button>() != null && g.GetComponent<SkillButtonController>() == null).Select(g => g.name));
 		Button button = target.GetComponent<Button>();
 		if (!button.interactable) return target.name + " is not interactable";
-		button.onClick.Invoke();
-		return "clicked " + string.Join(" ", w.Skip(1));
+		// What the handler reports (ads, billing, services, links, the share sheet) is shown with the click.
+		var said = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		bool log = Debug.Enabled;
+		Console.SetOut(said);
+		Debug.Enabled = true;
+		try { button.onClick.Invoke(); }
+		finally { Console.SetOut(console); Debug.Enabled = log; }
+		return ("clicked " + string.Join(" ", w.Skip(1)) + "\n" + said).TrimEnd();
 	}
 
 	#region Screen
@@ -149,8 +155,8 @@ public class GameHost
 	static string Bar(string name, float fill)
 	{
 		fill = Mathf.Clamp01(fill);
-		int n = (int)Math.Round(fill * 10);
-		return name + " [" + new string('#', n) + new string('-', 10 - n) + "] " + (int)Math.Round(fill * 100) + "%";
+		int n = (int)(fill * 10 + 1e-4f);
+		return name + " [" + new string('#', n) + new string('-', 10 - n) + "] " + (int)(fill * 100 + 1e-4f) + "%";
 	}
 
 	/// <summary>The scene, the state, each active panel with its texts and buttons, the bars and the lanes.</summary>
@@ -159,7 +165,7 @@ public class GameHost
 		var sb = new StringBuilder();
 		string scene = SceneManager.GetActiveScene().name;
 		sb.Append("== ").Append(scene);
-		if (GameManager.Instance != null) sb.Append(" | state ").Append(GameManager.Instance.GameState);
+		if (GameManager.Instance != null) sb.Append(" | state ").Append(GameManager.Instance.GameState).Append(" | map ").Append(GameManager.Instance.CurrentMap);
 		if (CoinManager.Instance != null) sb.Append(" | coins ").Append(CoinManager.Instance.Coins);
 		if (CharacterManager.Instance != null) {
 			int index = CharacterManager.Instance.CurrentCharacterIndex;
@@ -182,13 +188,13 @@ public class GameHost
 		if (canvas != null) {
 			var loose = new List<string>();
 			foreach (Transform panel in Children(canvas.transform).SelectMany(t => t.name == "mainCanvas" ? Children(t) : new[] { t })) {
-				if (!panel.gameObject.activeInHierarchy) continue;
-				if (panel.GetComponent<Button>() != null && panel.GetComponentsInChildren<Text>().Length == 0) { loose.Add(panel.name); continue; }
+				if (!panel.gameObject.activeInHierarchy || Math.Abs(panel.localPosition.x) > Screen.width / 2f) continue;
 				var line = new StringBuilder();
 				Describe(panel, line);
+				if (panel.GetComponent<Button>() != null && panel.GetComponentsInChildren<Text>().Length == 0) { loose.Add(line.ToString().Trim()); continue; }
 				if (line.Length > 0) sb.Append("  ").Append(panel.name).Append(':').Append(line).AppendLine();
 			}
-			if (loose.Count > 0) sb.Append("  buttons: [").Append(string.Join("] [", loose)).AppendLine("]");
+			if (loose.Count > 0) sb.Append("  buttons: ").AppendLine(string.Join(" ", loose));
 		}
 		SkillButtons(sb);
 		foreach (RotateCharacter c in Live.Select(g => g.GetComponent<RotateCharacter>()).Where(c => c != null && scene == SceneName.SkillUpgrade.ToString()))
@@ -212,9 +218,11 @@ public class GameHost
 			return;
 		}
 		Text text = t.GetComponent<Text>();
-		if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append(' ').Append(t.name).Append("=\"").Append(text.text).Append('"');
+		if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+			sb.Append(' ').Append(t.name).Append("=\"").Append(text.text).Append('"').Append(text.color.r - text.color.g > 0.3f ? "(red)" : "");
 		Image image = t.GetComponent<Image>();
-		if (t.GetComponent<Button>() != null) sb.Append(" [").Append(t.name).Append(']');
+		string zoom = t.localScale.x != 1 && !new[] { "HPImg", "MPImg", "expBar" }.Contains(t.name) ? " x" + t.localScale.x.ToString("0.0") : "";
+		if (t.GetComponent<Button>() != null) sb.Append(" [").Append(t.name).Append(zoom).Append(']');
 		else if (image != null && image.enabled && !new[] { "HPImg", "MPImg", "expBar" }.Contains(t.name))
 			sb.Append(" (").Append(t.name).Append(image.sprite != null ? "=" + image.sprite.name : "").Append(')');
 		foreach (Transform c in Children(t)) Describe(c, sb);
@@ -231,6 +239,8 @@ public class GameHost
 				if (s.highlightImg.enabled) sb.Append(" *selected*");
 				if (s.skillImg.color != Color.white) sb.Append(" locked");
 				if (s.skillPointText.enabled) sb.Append(" (").Append(s.skillPointText.text).Append("pt ").Append(s.coinText.text).Append("c)");
+				Image link = s.transform.Find("link").GetComponent<Image>();
+				if (link.enabled) sb.Append(link.color == Color.white ? " link:open" : " link:locked");
 			}
 			sb.AppendLine();
 		}
@@ -256,7 +266,8 @@ public class GameHost
 			for (int lane = 0; lane < 3; lane++) {
 				cells.TryGetValue((lane, row), out List<string> list);
 				List<string> things = list?.Where(x => x != "floor").ToList() ?? new List<string>();
-				string cell = things.Count > 0 ? string.Join("+", things) : list != null ? "floor" : "hole";
+				string cell = things.Count > 0 ? string.Join("+", things.GroupBy(x => x).Select(x => x.Count() > 1 ? x.Count() + "x" + x.Key : x.Key))
+					: list != null ? "floor" : "hole";
 				sb.Append("| ").Append(cell.PadRight(18));
 			}
 			sb.AppendLine();
@@ -266,7 +277,8 @@ public class GameHost
 	/// <summary>What an object standing on a tile shows as, or null for scenery.</summary>
 	static string Thing(GameObject g)
 	{
-		if (g.GetComponent<PlayerController>() != null) return "PLAYER";
+		PlayerController me = g.GetComponent<PlayerController>();
+		if (me != null) return me.IsPull ? "PLAYER(sinking)" : me.IsImmortal ? "PLAYER(untouchable)" : "PLAYER";
 		EnemyController enemy = g.GetComponent<EnemyController>();
 		if (enemy != null) return enemy.IsDie ? null : Clean(g.name) + (enemy.HealthPoint > 1 ? "(" + enemy.HealthPoint + "hp)" : "");
 		if (g.GetComponent<GroundController>() != null || g.GetComponent<SandyPitController>() != null

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using EasyMobile;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -21,15 +20,13 @@ public static class Scenes
 	}
 
 	#region Helpers
-	/// <summary>Sets a field or property (public, private or [SerializeField]) as the inspector would.</summary>
+	/// <summary>Sets a field (public, private or [SerializeField]) as the inspector would.</summary>
 	public static void Set(object target, string name, object value)
 	{
 		const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		for (Type t = target.GetType(); t != null; t = t.BaseType) {
 			FieldInfo f = t.GetField(name, all);
 			if (f != null) { f.SetValue(target, value); return; }
-			PropertyInfo p = t.GetProperty(name, all);
-			if (p != null && p.GetSetMethod(true) != null) { p.SetValue(target, value); return; }
 		}
 		throw new MissingMemberException(target.GetType().Name, name);
 	}
@@ -95,10 +92,10 @@ public static class Scenes
 	static void Pool(IEnumerable<GameObject> prefabs) =>
 		Obj("ObjectPool").AddComponent<ObjectPool>().objectPrefabs = prefabs.ToArray();
 
-	static MeshRenderer Mesh(GameObject go, string material)
+	static MeshRenderer Renderer(GameObject go, Material material)
 	{
 		MeshRenderer r = go.AddComponent<MeshRenderer>();
-		r.sharedMaterial = new Material(material);
+		r.sharedMaterial = material;
 		return r;
 	}
 
@@ -117,9 +114,7 @@ public static class Scenes
 	{
 		Obj("ScoreManager").AddComponent<ScoreManager>();
 		Obj("CoinManager").AddComponent<CoinManager>();
-		SoundManager sound = Obj("SoundManager").AddComponent<SoundManager>();
-		foreach (string clip in new[] { "background", "gameOver", "pickup", "kill", "launchObject", "ultimate", "smash", "button" })
-			Set(sound, clip, new AudioClip(clip));
+		Blank(Obj("SoundManager").AddComponent<SoundManager>());
 		GameObject[] characters = Obj("CharacterManager").AddComponent<CharacterManager>().characters = new[] {
 			Character(0, "NINJA", 0, "ninjaIcon"), Character(1, "SAMURAI", 100, "samuraiIcon"), Character(2, "MONK", 300, "monkIcon") };
 		Obj("DailyRewardController").AddComponent<DailyRewardController>();
@@ -130,7 +125,7 @@ public static class Scenes
 		return characters;
 	}
 
-	static GameObject Camera(bool screenInfo)
+	static void MainCamera(bool screenInfo)
 	{
 		GameObject cam = Obj("Main Camera", null, "MainCamera");
 		cam.AddComponent<Camera>();
@@ -138,7 +133,6 @@ public static class Scenes
 		if (screenInfo) cam.AddComponent<BoardScreenInfo>();
 		cam.transform.position = new Vector3(0, 14, -10);
 		cam.transform.rotation = Quaternion.Euler(50, 0, 0);
-		return cam;
 	}
 
 	/// <summary>A character prefab: the tagged body with its Character, and a first child with the skill tree.</summary>
@@ -219,7 +213,7 @@ public static class Scenes
 	static void BuildMain()
 	{
 		GameObject[] characters = Managers();
-		Camera(true);
+		MainCamera(true);
 		GameObject player = Obj("Player", null, "Player");
 		player.transform.position = new Vector3(0, 0.5f, 0);
 		Box<BoxCollider>(player);
@@ -228,7 +222,11 @@ public static class Scenes
 		player.AddComponent<PlayerController>();
 
 		Pool(MainPrefabs());
-		BackGroundScrollerController bg = Background();
+		Material hor = new Material("groundHor"), ver = new Material("groundVer");
+		BackGroundScrollerController bg = Background(hor, ver);
+		// The canvas comes before GameManager: UIManager.Start shows the start screen, then a
+		// restart's GameManager.Start goes straight to the game screen.
+		MainUI(characters);
 
 		GameObject gmObject = Obj("GameManager");
 		var maps = new List<GameObject> {
@@ -247,8 +245,11 @@ public static class Scenes
 		gm.bgController = bg;
 		gm.maxStepReset = 10;
 		gm.maxBonusXP = 5;
+		gm.experienceUp = 10;
 		gm.squareGroundMaterial = new[] { new Material("squareGround0"), new Material("squareGround1") };
 		gm.squareGroundMaterialSub = new[] { new Material("squareGroundSub0"), new Material("squareGroundSub1") };
+		gm.groundHorMaterial = hor;
+		gm.groundVerMaterial = ver;
 		Blank(gm);
 
 		QuestManager quests = Obj("QuestManager").AddComponent<QuestManager>();
@@ -270,8 +271,6 @@ public static class Scenes
 		Set(quests, "killQuestDescribe", kill);
 		Set(quests, "collectQuestDescribe", collect);
 		Set(quests, "nonKillQuestDescribe", nonKill);
-
-		MainUI(characters);
 	}
 
 	static GameObject Map(GameObject parent, MapName name, Color ground, NormalEnemyName[] normal, DangerEnemyName[] danger,
@@ -301,8 +300,8 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>Three ground segments, 24 units apart: each a container with the four edge meshes.</summary>
-	static BackGroundScrollerController Background()
+	/// <summary>Three ground segments, 24 units apart: each a container with its four edge meshes, then its tile.</summary>
+	static BackGroundScrollerController Background(Material hor, Material ver)
 	{
 		GameObject go = Obj("BackGroundScroller");
 		var grounds = new TheGround[3];
@@ -311,10 +310,10 @@ public static class Scenes
 			container.transform.position = new Vector3(0, -0.5f, (i - 1) * 24);
 			grounds[i] = new TheGround {
 				GroundConainer = container,
-				meshGroundHor1 = Mesh(Obj("GroundHor1", container.transform), "groundHor"),
-				meshGroundHor2 = Mesh(Obj("GroundHor2", container.transform), "groundHor"),
-				meshGroundVer1 = Mesh(Obj("GroundVer1", container.transform), "groundVer"),
-				meshGroundVer2 = Mesh(Obj("GroundVer2", container.transform), "groundVer"),
+				meshGroundHor1 = Renderer(Obj("GroundHor1", container.transform), hor),
+				meshGroundHor2 = Renderer(Obj("GroundHor2", container.transform), hor),
+				meshGroundVer1 = Renderer(Obj("GroundVer1", container.transform), ver),
+				meshGroundVer2 = Renderer(Obj("GroundVer2", container.transform), ver),
 			};
 		}
 		BackGroundScrollerController bg = go.AddComponent<BackGroundScrollerController>();
@@ -326,12 +325,12 @@ public static class Scenes
 	static IEnumerable<GameObject> MainPrefabs()
 	{
 		GameObject square = Prefab("SquareGround");
-		Mesh(square, "squareGround");
+		Renderer(square, new Material("squareGround"));
 		square.AddComponent<SquareGroundController>();
 		yield return square;
 
 		GameObject coin = Prefab("Coin", "Coin");
-		Mesh(coin, "coin");
+		Renderer(coin, new Material("coin"));
 		Box<MeshCollider>(coin);
 		coin.AddComponent<CoinController>();
 		yield return coin;
@@ -410,7 +409,7 @@ public static class Scenes
 
 		foreach (MapName map in new[] { MapName.Forest, MapName.Desert, MapName.Wood, MapName.Cemetery }) {
 			GameObject tile = Prefab(map.ToString());
-			Mesh(tile, map + "Tile");
+			Renderer(tile, new Material(map + "Tile"));
 			yield return tile;
 		}
 		foreach (SkillName skill in Skills.Keys)
@@ -452,7 +451,7 @@ public static class Scenes
 		ui.coinText = Label("coinText", header);
 		Btn("settingsBtn", header, ui.ShowSettingsUI);
 		ui.title = Obj("title", main);
-		Label("titleText", ui.title.transform, "HOP KNIGHTS");
+		Label("titleText", ui.title.transform, "THREE-LANE RUNNER");
 		ui.playBtn = Btn("playBtn", main, ui.StartGame);
 		ui.restartBtn = Btn("restartBtn", main, ui.RestartGame);
 		ui.goMainHomeBtn = Btn("goMainHomeBtn", main, ui.GoMainHome);
@@ -494,7 +493,7 @@ public static class Scenes
 		right.AddComponent<UICast>();
 		ui.skillLImg = Img("skillLImg", left.transform);
 		ui.skillRImg = Img("skillRImg", right.transform);
-		Obj("BuffPanel", main, "BuffPanel");
+		Obj("BuffPanel", top, "BuffPanel");
 
 		Transform board = (ui.questBoard = Obj("questBoard", main)).transform;
 		ui.headQuestBoard = Label("headQuestBoard", board);
@@ -546,7 +545,8 @@ public static class Scenes
 					CharacterManager.Instance.CurrentCharacterIndex = index;
 			});
 		}
-		Btn("closeCharacterBtn", select, ui.CloseCharacterSelectionScene);
+		// Closing reloads Main, so the player is built with the character now selected.
+		Btn("closeCharacterBtn", select, () => { ui.CloseCharacterSelectionScene(); ui.GoMainHome(); });
 		clickSound = null;
 	}
 
@@ -576,7 +576,7 @@ public static class Scenes
 	static void BuildSkillUpgrade()
 	{
 		Managers();
-		Camera(false);
+		MainCamera(false);
 		GameObject button = Prefab("SkillButton");
 		button.AddComponent<Image>();
 		SkillButtonController skillButton = button.AddComponent<SkillButtonController>();
@@ -602,7 +602,9 @@ public static class Scenes
 		manager.SkillHeader = Label("SkillHeader", detail);
 		manager.detailSkillText = Label("detailSkillText", detail);
 		GameObject choice = manager.choiceBoard = Obj("choiceBoard", canvas.transform);
+		// Hidden just off the right edge; showing slides it left by its width onto the screen.
 		choice.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 200);
+		choice.transform.localPosition = new Vector3(Screen.width / 2f + 160, 0, 0);
 		Label("choiceText", choice.transform, "Buy this skill?");
 		manager.yesButton = Btn("yesBtn", choice.transform, manager.UpgradeSkill, manager.CloseChoiceBoard);
 		manager.yesButton.SetActive(false);

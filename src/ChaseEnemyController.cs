@@ -29,9 +29,10 @@ public class ChaseEnemyController : EnemyController {
 			t -= Time.deltaTime;
 			yield return null;
 		}
-		// This OnEnable hides the base one, so the count and list that DieAction would free are freed here.
-		GameManager.Instance.CountEnemy--;
-		GameManager.Instance.EnemyList.Remove (gameObject);
+		// This OnEnable hides the base one, so a counted enemy is freed here as DieAction would.
+		if (GameManager.Instance.EnemyList.Remove (gameObject)) {
+			GameManager.Instance.CountEnemy--;
+		}
 		GameObject effect = ObjectPool.Instance.GetObjectForType (deathEffect.ToString ());
 		effect.transform.position = transform.position;
 		ObjectPool.Instance.PoolObject(gameObject);

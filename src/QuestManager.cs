@@ -329,8 +329,8 @@ public class QuestManager : MonoBehaviour {
 	
 	public int Reward () {
 		// Integer Random.Range excludes the maximum: with 5 and 30 the reward is 5 to 29 coins.
+		// The reward panel that shows it adds the coins.
 		int rewardCoin = Random.Range (minCoinReward, maxCoinReward);
-		CoinManager.Instance.AddCoins (rewardCoin);
 		return rewardCoin;
 	}
 	

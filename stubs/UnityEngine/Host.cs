@@ -45,8 +45,9 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            double end = Time.s_time + seconds - 1e-6;
-            do RunFrame(); while (Time.s_time < end);
+            // Counted on the unscaled clock, so that a paused game (timeScale 0) does not hang the host.
+            double end = Time.s_realtime + seconds - 1e-6;
+            do RunFrame(); while (Time.s_realtime < end);
         }
 
         public static void RunFrame()

@@ -62,7 +62,6 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => new List<Object>(EngineHost.FindObjects(type, false)).ToArray();
     }
 
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_components = new List<Component>();

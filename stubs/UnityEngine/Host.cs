@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<(Object obj, double time)> s_toDestroy = new List<(Object, double)>();
         static readonly HashSet<(int, int)> s_overlaps = new HashSet<(int, int)>();
         static string s_pendingScene;
-        internal static bool s_building, s_inFrame;
+        internal static bool s_building, s_inFrame, s_resetting;
         internal static string s_activeScene = "";
 
         class InvokeEntry { public MonoBehaviour mb; public string method; public double time; }
@@ -83,7 +83,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var g in s_objects.ToArray()) if (!g.m_destroyed && g.transform.m_parent == null) { g.m_prefabRoot = false; DestroyNow(g); }
+            s_resetting = true;
+            try { foreach (var g in s_objects.ToArray()) if (!g.m_destroyed && g.transform.m_parent == null) DestroyNow(g); }
+            finally { s_resetting = false; }
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_toDestroy.Clear(); s_overlaps.Clear();
             s_pendingScene = null; s_activeScene = ""; s_building = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Flush(); PlayerPrefs.Invalidate(); AudioSource.History.Clear(); Errors.Clear(); Application.targetFrameRate = -1;
@@ -93,6 +95,7 @@ namespace UnityEngine
         internal static void ReportException(Exception e, string where)
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
+            if (s_resetting) return; // game code failing in OnDisable/OnDestroy while Reset tears everything down
             Errors.Add(e);
             if (ThrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
             Console.Error.WriteLine((where.Length > 0 ? where + ": " : "") + e);
@@ -135,6 +138,8 @@ namespace UnityEngine
         static void RunStart(MonoBehaviour mb) { mb.m_started = true; SendMessageTo(mb, "Start", null); }
 
         // ------------------------------------------------------------------ registry and life cycle
+        // List.Remove would use Object.Equals, under which every destroyed object equals every other.
+        internal static void RemoveRef<T>(List<T> list, T item) where T : class { int i = list.FindIndex(x => ReferenceEquals(x, item)); if (i >= 0) list.RemoveAt(i); }
         internal static void Register(GameObject go) => s_objects.Add(go);
         internal static bool IsRunning(GameObject go) => go != null && !go.m_destroyed && !s_building && go.activeInHierarchy && !go.IsPrefabPart;
 
@@ -243,7 +248,14 @@ namespace UnityEngine
         internal static void RunningChanged(GameObject go, bool wasRunning)
         {
             bool now = IsRunning(go);
-            if (wasRunning && !now) { go.m_activeSelf = !go.m_activeSelf; var l = Subtree(go).Where(g => g.activeInHierarchy).ToList(); go.m_activeSelf = !go.m_activeSelf; Sleep(l); }
+            if (wasRunning && !now)
+            {
+                // The objects of the subtree that were active in hierarchy before the move.
+                var l = new List<GameObject>();
+                void Walk(Transform t) { if (!t.m_go.m_activeSelf) return; l.Add(t.m_go); foreach (var c in t.m_children.ToArray()) Walk(c); }
+                Walk(go.transform);
+                Sleep(l);
+            }
             else if (!wasRunning && now) WakeTree(go);
         }
         internal static void EnabledChanged(Behaviour b)
@@ -291,9 +303,9 @@ namespace UnityEngine
                 go.transform.AttachRaw(null);
                 foreach (var g in tree)
                 {
-                    foreach (var c in g.m_components) { c.m_destroyed = true; if (c is MonoBehaviour mb) { s_behaviours.Remove(mb); CancelInvoke(mb, null); } }
+                    foreach (var c in g.m_components) { c.m_destroyed = true; if (c is MonoBehaviour mb) { RemoveRef(s_behaviours, mb); CancelInvoke(mb, null); } }
                     g.m_destroyed = true;
-                    s_objects.Remove(g);
+                    RemoveRef(s_objects, g);
                 }
             }
             else if (obj is Transform)
@@ -308,10 +320,10 @@ namespace UnityEngine
                     StopCoroutines(mb, x => true);
                     CancelInvoke(mb, null);
                     if (mb.m_awoken) SendMessageTo(mb, "OnDestroy", null);
-                    s_behaviours.Remove(mb);
+                    RemoveRef(s_behaviours, mb);
                 }
                 comp.m_destroyed = true;
-                comp.m_go?.m_components.Remove(comp);
+                if (comp.m_go != null) RemoveRef(comp.m_go.m_components, comp);
             }
             else
             {

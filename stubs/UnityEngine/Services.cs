@@ -56,7 +56,6 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context) => EngineHost.ReportException(exception, "");
     }
 
-
     public static class Application
     {
         static string s_persistent;
@@ -156,7 +155,6 @@ namespace UnityEngine
         public static void DeleteAll() { Values.Clear(); s_dirty = true; }
         public static void Save() { s_dirty = true; Flush(); }
     }
-
 
     public static class Screen
     {

@@ -67,7 +67,7 @@ namespace UnityEngine
             if (p != null && p.IsChildOf(this)) { Debug.LogError("Cannot make a transform a child of itself or of its own child"); return; }
             bool wasRunning = EngineHost.IsRunning(m_go);
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
-            m_parent?.m_children.Remove(this);
+            if (m_parent != null) EngineHost.RemoveRef(m_parent.m_children, this);
             m_parent = p;
             p?.m_children.Add(this);
             if (worldPositionStays)
@@ -78,7 +78,7 @@ namespace UnityEngine
             }
             EngineHost.RunningChanged(m_go, wasRunning);
         }
-        internal void AttachRaw(Transform p) { m_parent?.m_children.Remove(this); m_parent = p; p?.m_children.Add(this); }
+        internal void AttachRaw(Transform p) { if (m_parent != null) EngineHost.RemoveRef(m_parent.m_children, this); m_parent = p; p?.m_children.Add(this); }
 
         public Transform Find(string n)
         {
@@ -98,7 +98,7 @@ namespace UnityEngine
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
-            var l = m_parent.m_children; l.Remove(this);
+            var l = m_parent.m_children; EngineHost.RemoveRef(l, this);
             l.Insert(Mathf.Clamp(index, 0, l.Count), this);
         }
         public void SetAsLastSibling() { if (m_parent != null) SetSiblingIndex(m_parent.m_children.Count); }

@@ -8,6 +8,7 @@ public class CollectQuestController : QuestController {
 	public static event System.Action CollectQuestComplete;
 	
 	private void OnEnable() {
+		CurrentProcess = QuestManager.Instance.currentQuestIndex;
 		typeQuest = TypeQuest.Collect;
 		// Target grows with each finished collect quest: startValue 10, upIndex 5 and 2 completed
 		// gives 10 + 5 * 2 = 20.

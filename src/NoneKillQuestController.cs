@@ -49,7 +49,7 @@ public class NoneKillQuestController : QuestController {
 	}
 	
 	void UpdateNoneKillQuestAll () {
-		if(!stopQuest) {
+		if(!stopQuest && require == Require.All) {
 			// On death the run's distance is added to the stored total, e.g. 40 stored + 70 this
 			// run = 110.
 			QuestManager.Instance.currentQuestIndex += CurrentProcess;

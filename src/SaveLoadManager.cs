@@ -31,8 +31,8 @@ public class PlayerData
 
     public PlayerData(PlayerController playerController, SkillTreeController skillTreeController)
     {
-        // Outside the Main scene these stats keep their default of 0 and are saved as 0. bestCoin
-        // is never set here.
+        // Outside the Main scene these stats stay 0 here, and SavePlayer keeps the saved ones.
+        // bestCoin is never set here.
         if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals(SceneName.Main.ToString()))
         {            
             currentXP = playerController.CurrentXP;
@@ -159,11 +159,21 @@ public static class SaveLoadManager
     public static void SavePlayer(PlayerController playerController, SkillTreeController skillTreeController, Character character)
     {
         string path = "/" + character.characterName + ".sav";
+        // Outside Main there is no player, so the stats saved before are kept.
+        PlayerData saved = playerController == null ? LoadPlayer(character) : null;
         // FileMode.Create replaces any existing save, so a failed write can leave a partial file.
         FileStream stream = new FileStream(Application.persistentDataPath + path, FileMode.Create);
         BinaryWriter writer = new BinaryWriter(stream);
 
         PlayerData data = new PlayerData(playerController, skillTreeController);
+        if (saved != null)
+        {
+            data.currentXP = saved.currentXP;
+            data.level = saved.level;
+            data.bestDistance = saved.bestDistance;
+            data.bestXP = saved.bestXP;
+            data.bestStreak = saved.bestStreak;
+        }
 
         WritePlayerData(writer, data);
         writer.Flush();

@@ -132,7 +132,6 @@ public static class Scenes
 		cam.AddComponent<CameraController>();
 		if (screenInfo) cam.AddComponent<BoardScreenInfo>();
 		cam.transform.position = new Vector3(0, 14, -10);
-		cam.transform.rotation = Quaternion.Euler(50, 0, 0);
 	}
 
 	/// <summary>A character prefab: the tagged body with its Character, and a first child with the skill tree.</summary>

@@ -11,9 +11,6 @@ public class InAppPurchaser : MonoBehaviour
     [Header("Product names")]
     public string removeAds = "remove_ads";
 
-    // Only a test sets this, to have the next purchases come back paid.
-    internal bool SimulatePaid;
-
     void Awake()
     {
         if (Instance)
@@ -26,17 +23,11 @@ public class InAppPurchaser : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns whether the product was paid for. Nothing is granted either way.
+    /// Never paid: nothing is granted.
     /// </summary>
-    public bool Purchase(string productName)
+    public void Purchase(string productName)
     {
-        if (SimulatePaid)
-        {
-            Debug.Log("Billing: purchase of " + productName + " paid");
-            return true;
-        }
         Debug.Log("Billing: purchase of " + productName + " failed: not paid");
-        return false;
     }
 
     public void RestorePurchase()

@@ -460,6 +460,7 @@ public class JobTests
 		finally { Console.SetOut(console); Debug.Enabled = false; }
 		float height = Get<float>(info, "height");
 		Assert.Equal(3, Regex.Matches(log.ToString(), "当前屏幕的高" + Regex.Escape(height.ToString())).Count); // 3 frames
+		Assert.Equal(20 * Mathf.Tan(30 * Mathf.Deg2Rad), height, 3);
 		Assert.Equal(20 * Mathf.Tan(30 * Mathf.Deg2Rad) * 1080 / 1920, Get<float>(info, "width"), 3);
 		Camera.main.fieldOfView = 90; // a wider view is picked up in the next frame
 		t.Do("wait 0.1");

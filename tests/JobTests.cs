@@ -8,7 +8,7 @@ using WellaZo;
 using Xunit;
 using static TestHost;
 
-/// <summary>One test per job of /work/shared/jobs.md, played through the host's commands.</summary>
+/// <summary>One test per job the game offers, played through the host's commands.</summary>
 public class JobTests
 {
 	static Color ColorOf(Material m) => m.GetColor("_Color");

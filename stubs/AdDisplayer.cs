@@ -4,7 +4,7 @@ using UnityEngine;
 public class AdDisplayer : MonoBehaviour
 {
     /// <summary>
-    /// Single instance kept across scene loads.
+    /// The one in the loaded scene.
     /// </summary>
     public static AdDisplayer Instance { get; private set; }
 
@@ -12,12 +12,6 @@ public class AdDisplayer : MonoBehaviour
 
     void Awake()
     {
-        if (Instance)
-            DestroyImmediate(gameObject);
-        else
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
+        Instance = this;
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 public class InAppPurchaser : MonoBehaviour
 {
     /// <summary>
-    /// Single instance kept across scene loads.
+    /// The one in the loaded scene.
     /// </summary>
     public static InAppPurchaser Instance { get; private set; }
 
@@ -13,13 +13,7 @@ public class InAppPurchaser : MonoBehaviour
 
     void Awake()
     {
-        if (Instance)
-            DestroyImmediate(gameObject);
-        else
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
+        Instance = this;
     }
 
     /// <summary>

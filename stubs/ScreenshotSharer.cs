@@ -5,7 +5,7 @@ using EasyMobile;
 public class ScreenshotSharer : MonoBehaviour
 {
     /// <summary>
-    /// Single instance kept across scene loads.
+    /// The one in the loaded scene.
     /// </summary>
     public static ScreenshotSharer Instance { get; private set; }
 
@@ -23,12 +23,6 @@ public class ScreenshotSharer : MonoBehaviour
 
     void Awake()
     {
-        if (Instance)
-            DestroyImmediate(gameObject);
-        else
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
+        Instance = this;
     }
 }

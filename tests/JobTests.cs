@@ -176,6 +176,10 @@ public class JobTests
 			Assert.Equal(0.5f, Player.BleedIndex);
 			Assert.Contains("<Shield 1>", Shown);
 			Assert.Contains("<SlowBleed", Shown);
+			Place("SpikeTrap", 0, 7);
+			t.Do("tap"); // the shield absorbs the spike, and its badge follows the count
+			Assert.Equal((0, 100.0), (Player.ShieldNumber, Math.Round(Player.CurrentHP)));
+			Assert.DoesNotContain("<Shield", Shown);
 			Assert.Equal(new[] { PowerUp.CoinPower, PowerUp.HealthPower, PowerUp.ManaPower, PowerUp.ShieldPower, PowerUp.SlowBleedPower }, collected);
 		}
 		finally { PlayerController.CollectItem -= onCollect; }
@@ -219,6 +223,12 @@ public class JobTests
 		Assert.Equal(4, Player.LocalPos[1]); // BodyDash: 4 rows, through the enemy
 		Assert.False(Player.IsImmortal);
 		Assert.True(Player.CurrentMP < 10);
+
+		t.SelectSkills((3, 1)); // ArcaneMana (mana aura 25)
+		t.Play();
+		t.Do("wait 0.3");
+		Assert.Contains("<ManaAura>", Shown);
+		Assert.Equal(1.25f, Player.ManaRegen);
 		NoErrors();
 	}
 

@@ -339,6 +339,12 @@ public class RuleTests
 		t.Do("tap", "wait 0.3");
 		Assert.Contains("PLAYER+Zombie", Shown);
 		Assert.Equal(75, Player.CurrentHP, 0);
+		Shield();
+		foreach (MapController map in GM.MapController) { map.normalEnemyList.Clear(); map.dangerEnemyList.Clear(); }
+		int count = GM.CountEnemy;
+		GameObject chaser = Place("ChaseEnemy", 0, 5); // counted, unlike the grave's zombie
+		t.Do("wait 7"); // both burst: only the counted one frees its place
+		Assert.Equal((count, false), (GM.CountEnemy, GM.EnemyList.Contains(chaser)));
 
 		t.Reload();
 		t.Play();

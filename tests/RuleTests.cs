@@ -18,9 +18,9 @@ public class RuleTests
 		using var t = new TestHost(3);
 		t.Play();
 		Shield();
-		Set(GM, "objectProb", 1f); // every row a hazard row
-		Set(GM, "maxTrap", 1000);
-		Set(GM, "stoneMiles", 1000); // no theme change holding rows back
+		Scenes.Set(GM, "objectProb", 1f); // every row a hazard row
+		Scenes.Set(GM, "maxTrap", 1000);
+		Scenes.Set(GM, "stoneMiles", 1000); // no theme change holding rows back
 		int twoTrapRows = 0, lastFull = -10;
 		for (int row = 1; row <= 40; row++) {
 			t.WalkTo(row);

@@ -95,7 +95,6 @@ public sealed class TestHost : IDisposable
 	public static void NoErrors() => Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
 
 	public static T Get<T>(object target, string field) => (T)Field(target.GetType(), field).GetValue(target);
-	public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
 
 	static FieldInfo Field(Type type, string name)
 	{

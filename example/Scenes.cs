@@ -539,10 +539,7 @@ public static class Scenes
 			int index = i;
 			Character c = characters[i].GetComponent<Character>();
 			Label("character" + i, select, c.characterName + (c.isFree ? " (free)" : " (" + c.price + " coins)"));
-			Btn("selectCharacter" + i, select, () => {
-				if (CharacterManager.Instance.characters[index].GetComponent<Character>().Unlock())
-					CharacterManager.Instance.CurrentCharacterIndex = index;
-			});
+			Btn("selectCharacter" + i, select, () => ui.SelectCharacter(index));
 		}
 		// Closing reloads Main, so the player is built with the character now selected.
 		Btn("closeCharacterBtn", select, () => { ui.CloseCharacterSelectionScene(); ui.GoMainHome(); });

@@ -772,6 +772,17 @@ public class UIManager : MonoBehaviour
         characterSelectionUI.SetActive(true);
     }
 
+    /// <summary>
+    /// The character becomes the current one only when it unlocks (free, bought before, or paid now).
+    /// </summary>
+    public void SelectCharacter(int index)
+    {
+        if (CharacterManager.Instance.characters[index].GetComponent<Character>().Unlock())
+        {
+            CharacterManager.Instance.CurrentCharacterIndex = index;
+        }
+    }
+
     public void CloseCharacterSelectionScene()
     {
         AndroidAdManager.Instance.TDonEvent(AndroidAdManager.TDEventType.TD_OtherEvent, "关闭人物选择界面弹出插屏");

@@ -23,7 +23,8 @@ public class AimSkillController : SkillController {
 	}
 
 	/// <summary>
-	/// Fires only with a full MP bar. CurrentMP is reset inside the coroutine after a short delay.
+	/// Fires only with a full MP bar. CurrentMP is reset as the coroutine starts, and again after a
+	/// short delay.
 	/// </summary>
 	private void ActiveSkill () {
 		if (playerController.CurrentMP >= playerController.MaxMP) {
@@ -32,7 +33,7 @@ public class AimSkillController : SkillController {
 	}
 
 	private IEnumerator AimFire () {
-
+		playerController.CurrentMP = 0;
 		yield return new WaitForSeconds(0.05f);
 
 		int stack = SkillValue;

@@ -111,7 +111,7 @@ public class BackGroundScrollerController : MonoBehaviour
             // ToggleColor catches up and the swapping stops.
             if (ToggleColor != GameManager.Instance.IsChangeColor)
             {
-                ObjectPool.Instance.PoolObject(theGround[tail].GroundConainer.transform.GetChild(transform.GetChild(head).transform.childCount - 1).gameObject);
+                ObjectPool.Instance.PoolObject(theGround[tail].GroundConainer.transform.GetChild(theGround[tail].GroundConainer.transform.childCount - 1).gameObject);
                 GameObject tileCube = ObjectPool.Instance.GetObjectForType(GameManager.Instance.CurrentMap.ToString());
                 tileCube.transform.parent = theGround[tail].GroundConainer.transform;
                 tileCube.transform.localPosition = new Vector3(0, 0, posZModel);

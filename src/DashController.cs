@@ -24,6 +24,7 @@ public class DashController : SkillController {
 	}
 
 	private IEnumerator Dash () {
+		playerController.CurrentMP = 0;
 		//delay in 0.05f
 		yield return new WaitForSeconds(.05f);
 		bool finish = false;
@@ -61,7 +62,7 @@ public class DashController : SkillController {
 		float mileStone = playerController.transform.position.z + 3;
 
 		//change direction
-		playerController.transform.LookAt(playerController.transform.forward);
+		playerController.transform.LookAt(playerController.transform.position + Vector3.forward);
 		while (playerController.transform.position.z < endPos.z) {			
 			if (playerController.transform.position.z > mileStone) {
 				playerController.LocalPos[1]++;

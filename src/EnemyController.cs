@@ -15,6 +15,8 @@ public class EnemyController : MonoBehaviour
 
     [Header("Config")]
     public int HealthPoint = 1;
+    // The inspector's HealthPoint, kept in Start so a pooled enemy comes back whole.
+    protected int fullHealthPoint;
     [SerializeField] private int _hpRegen = 20;
     public int HPRegen
     {
@@ -50,6 +52,7 @@ public class EnemyController : MonoBehaviour
         // keeps this reference.
         playerController = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
         colliderBody = GetComponent<Collider>();
+        fullHealthPoint = HealthPoint;
     }
 
     private void OnEnable()
@@ -59,6 +62,7 @@ public class EnemyController : MonoBehaviour
         if (colliderBody != null)
         {
             colliderBody.enabled = true;
+            HealthPoint = fullHealthPoint;
         }
         StartCoroutine(LookPlayer());
         // Both coroutines stop when the object is pooled, and OnEnable restarts them on reuse.

@@ -127,7 +127,12 @@ public class FiredObjectController : MonoBehaviour
         if (TargetTag.Equals("Enemy") && other.tag.Equals("Enemy"))
         {
             EnemyController enemy = other.transform.GetComponent<EnemyController>();
-            // A hit at 1 HP or less kills; otherwise it only removes one point.
+            // A hit at 1 HP or less kills; otherwise it only removes one point. An enemy already
+            // dying, whose collider goes off only next frame, is killed once.
+            if (enemy.IsDie)
+            {
+                return;
+            }
             if (enemy.HealthPoint <= 1)
             {
                 WellaZo.SoundManager.Instance.PlaySound(WellaZo.SoundManager.Instance.kill, true, 1);

@@ -495,15 +495,6 @@ public class GameManager : MonoBehaviour {
 				isCreateEnemy = true;
 			}
 
-			if (isContinuousSafe) {
-				continuousSafe++;
-			}
-			if (isContinuousEnemy) {
-				continuousEnemy++;
-			} else {
-				continuousEnemy = 0;
-			}
-
 		} else {
 			int amountJunk = UnityEngine.Random.Range (1, 4);
 			var posList = new List<int>{ 0, 1, 2 };

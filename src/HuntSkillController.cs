@@ -31,7 +31,7 @@ public class HuntSkillController : SkillController {
 	}
 
 	private IEnumerator AggressiveHunt () {
-
+		playerController.CurrentMP = 0;
 		//delay in 0.05f
 		yield return new WaitForSeconds(.05f);
 

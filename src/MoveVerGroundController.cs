@@ -34,12 +34,11 @@ public class MoveVerGroundController : MonoBehaviour {
 		}
 
 		StartCoroutine (Pool ());
+		StartCoroutine (MoveHazardObject ());
 	}
 
 	void Start () {
 		playerController = GameManager.Instance.playerController;
-
-		StartCoroutine (MoveHazardObject ());
 	}
 
 	IEnumerator Pool () {

@@ -10,13 +10,9 @@ public class OverQuestController : QuestController {
 	public static event System.Action OverQuestComplete;
 	
 	/// <summary>
-	/// The distance loop starts from Start and keeps going only while typeOver is Distance; for XP
-	/// it exits at once.
+	/// The distance loop starts on every enable, so a pooled quest polls again when reused. It keeps
+	/// going only while typeOver is Distance; for XP it exits at once.
 	/// </summary>
-	private void Start() {
-		StartCoroutine (ActiveDistanceQuest ());
-	}
-	
 	void OnEnable() {
 		CurrentProcess = QuestManager.Instance.currentQuestIndex;
 		QuestValue = startValue + upIndex * QuestManager.Instance.CountOverQuest;
@@ -24,6 +20,7 @@ public class OverQuestController : QuestController {
 		if(typeOver == TypeOver.XP) {
 			PlayerController.KillEnemy += UpdateXPQuest;
 		}
+		StartCoroutine (ActiveDistanceQuest ());
 	}
 	
 	IEnumerator ComputingQuestValue() {

@@ -40,6 +40,7 @@ public class RangeEnemyController : EnemyController
         if (colliderBody != null)
         {
             colliderBody.enabled = true;
+            HealthPoint = fullHealthPoint;
         }       
         ani.SetBool("IsFire", false);
 

@@ -40,10 +40,10 @@ public class ReflectSkillController : SkillController
 
 	private void DoSkill()
 	{
-		// Random.Range(0, 100) yields 0..99, and the test uses <=. So SkillValue 10 triggers on 11
-		// of 100 rolls, and 0 still triggers on 1 of 100.
+		// Random.Range(0, 100) yields 0..99, so SkillValue 10 triggers on 10 of 100 rolls, and 0
+		// never triggers.
 		int _random = Random.Range (0, 100);
-		if (_random <= SkillValue) {
+		if (_random < SkillValue) {
 			playerController.ISReflect = true;
 			StartCoroutine (Reflect ());
 		}

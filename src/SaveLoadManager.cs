@@ -186,7 +186,7 @@ public static class SaveLoadManager
         // Returns null when the character has no save yet.
         if (File.Exists(Application.persistentDataPath + path))
         {
-            FileStream stream = new FileStream(Application.persistentDataPath + path, FileMode.Open);
+            using FileStream stream = new FileStream(Application.persistentDataPath + path, FileMode.Open);
             BinaryReader reader = new BinaryReader(stream);
 
             PlayerData data = ReadPlayerData(reader);
@@ -221,7 +221,7 @@ public static class SaveLoadManager
         string path = "/quest.sav";
         if (File.Exists(Application.persistentDataPath + path))
         {
-            FileStream stream = new FileStream(Application.persistentDataPath + path, FileMode.Open);
+            using FileStream stream = new FileStream(Application.persistentDataPath + path, FileMode.Open);
             BinaryReader reader = new BinaryReader(stream);
 
             // Building QuestData reads QuestManager.Instance, so the manager must exist before

@@ -103,20 +103,23 @@ public class SkillTreeController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads playerController without a scene check, so this path needs the Main scene. Branches 0
-	/// and 1 start with their root free, unlocked and selected. Branches 2 to 4 start locked.
+	/// As in LoadInfo, the stats and high scores are reset only in Main, where playerController is
+	/// set. Branches 0 and 1 start with their root free, unlocked and selected. Branches 2 to 4
+	/// start locked.
 	/// </summary>
 	private void CreateNewInfo()
 	{
-		playerController.CurrentXP = 0;
-		playerController.Level = 1;
-		playerController.BestDistance = 0;
-		playerController.BestStreak = 0;
-		playerController.BestXP = 0;
+		if (SceneManager.GetActiveScene ().name.Equals (SceneName.Main.ToString ())) {
+			playerController.CurrentXP = 0;
+			playerController.Level = 1;
+			playerController.BestDistance = 0;
+			playerController.BestStreak = 0;
+			playerController.BestXP = 0;
 
-		ScoreManager.Instance.HighDistance = playerController.BestDistance;
-		ScoreManager.Instance.HighStreak = playerController.BestStreak;
-		ScoreManager.Instance.HighExp = playerController.BestXP;
+			ScoreManager.Instance.HighDistance = playerController.BestDistance;
+			ScoreManager.Instance.HighStreak = playerController.BestStreak;
+			ScoreManager.Instance.HighExp = playerController.BestXP;
+		}
 		if (SkillBrach0.Length > 0) {
 			SkillBrach0 [0].preSkill = false;
 			SkillBrach0 [0].isUnlock = true;

@@ -196,10 +196,13 @@ public class SkillUpgradeManager : MonoBehaviour
 		}
 		this.currentBranch[0] = buttonID[0];
 		this.currentBranch[1] = buttonID[1];
-		// Stops every coroutine on this component, including an older description still typing,
-		// before the new one starts.
-		base.StopAllCoroutines();
-		base.StartCoroutine(this.ShowSkillText(this.SetStringText(array[this.currentBranch[1]])));
+		// Stops an older description still typing before the new one starts. A warning flash or a
+		// choice board slide goes on.
+		if (this.skillTextCoroutine != null)
+		{
+			base.StopCoroutine(this.skillTextCoroutine);
+		}
+		this.skillTextCoroutine = base.StartCoroutine(this.ShowSkillText(this.SetStringText(array[this.currentBranch[1]])));
 		this.ShowUI(array, buttonID[1]);
 	}
 
@@ -680,6 +683,8 @@ public class SkillUpgradeManager : MonoBehaviour
 	private int[] currentBranch;
 
 	private bool isLoadText;
+
+	private Coroutine skillTextCoroutine;
 
 	private Vector3 originPosChoice;
 

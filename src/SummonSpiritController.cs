@@ -27,7 +27,7 @@ public class SummonSpiritController : SkillController
 
 	private void DoSkillRight()
 	{
-		// Runs only on a full mana bar. MP is reset to 0 only after the player stops moving.
+		// Runs only on a full mana bar. MP is reset to 0 at once, so a second press finds it empty.
 		if (playerController.CurrentMP >= playerController.MaxMP) {
 			StartCoroutine (SummonMonster ());
 		}
@@ -37,6 +37,7 @@ public class SummonSpiritController : SkillController
 	{
 		// Queued jumps are dropped and the player turns to face +z before the summon animation
 		// plays.
+		playerController.CurrentMP = 0;
 		playerController.JumpList.Clear ();
 		playerController.JumpBackList.Clear ();
 		playerController.transform.LookAt (new Vector3(playerController.transform.position.x,playerController.transform.position.y,playerController.transform.position.z + 1));

@@ -126,6 +126,8 @@ public class JobTests
 		t.Do("wait 0.6");
 		Assert.False(enemy.gameObject.activeSelf); // back in the pool
 		Assert.DoesNotContain(enemy.gameObject, GM.EnemyList);
+		Assert.Same(enemy.gameObject, Place("MeleeEnemy", 0, 9));
+		Assert.Equal(2, enemy.HealthPoint); // back from the pool whole
 
 		Place("SpikeTrap", 1, 2);
 		t.Do("tap");
@@ -223,6 +225,9 @@ public class JobTests
 		Assert.Equal(4, Player.LocalPos[1]); // BodyDash: 4 rows, through the enemy
 		Assert.False(Player.IsImmortal);
 		Assert.True(Player.CurrentMP < 10);
+		Player.CurrentMP = 100;
+		t.Do("click skillRightBtn"); // mid-dash from row 4
+		Assert.True(Player.transform.forward.z > 0.99f, "the dash faces ahead: " + Player.transform.forward);
 
 		t.SelectSkills((3, 1)); // ArcaneMana (mana aura 25)
 		t.Play();
@@ -493,7 +498,8 @@ public class JobTests
 		Assert.Contains("detailSkillBoard: SkillHeader=\"黑暗之神\" detailSkillText=\"Throws 2 shuriken at the enemies ahead.\"", s);
 		t.Do("click skill 0 1");
 		Assert.True(Flashes("coinText=\"0\"(red)"), "no coins: the coin count flashes");
-		t.Do("wait 2");
+		t.Do("click skill 0 0", "wait 2"); // another skill clicked mid-flash
+		Assert.Contains("SkillTreeBoard: coinText=\"0\" ", Shown);
 		Assert.DoesNotContain("choiceBoard", s);
 
 		Assert.Contains("watchAdAddCoin", s);

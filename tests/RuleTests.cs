@@ -38,6 +38,15 @@ public class RuleTests
 			}
 		}
 		Assert.True(twoTrapRows > 0, "the rule was never put to the test");
+
+		Scenes.Set(GM, "objectProb", 0f); // safe rows until more than four in a row force a hazard row
+		var safe = new System.Collections.Generic.List<int>();
+		for (int row = 41; row <= 52; row++) {
+			t.WalkTo(row);
+			safe.Add(Get<int>(GM, "continuousSafe"));
+		}
+		Assert.All(safe.Zip(safe.Skip(1)), p => Assert.True(p.Second == 0 || p.Second == p.First + 1, string.Join(",", safe)));
+		Assert.Equal(5, safe.Max());
 		NoErrors();
 	}
 
@@ -117,6 +126,11 @@ public class RuleTests
 		Assert.Equal(2, Player.Level);
 		t.Do("click upgradeBtn", "wait 0.3", "click skill 0 0", "click backBtn", "wait 0.2");
 		Assert.Equal((2, 15, 1, 1), (Player.Level, Player.CurrentXP, Player.BestDistance, ScoreManager.Instance.HighDistance));
+
+		File.Delete(Path.Combine(t.Dir, "NINJA.sav")); // no save: the tree outside Main writes the defaults
+		t.Do("click upgradeBtn", "wait 0.3");
+		Assert.Equal(new[] { 2, 0, 0 }, SaveLoadManager.LoadPlayer(CharacterManager.Instance.characters[0].GetComponent<Character>()).Branch0);
+		NoErrors();
 	}
 
 	/// <summary>Makes the named quest the accepted one, with its own mode and start value, then starts a run.</summary>
@@ -356,6 +370,11 @@ public class RuleTests
 		Assert.True(blade.transform.position.y < 0);
 		t.Do("swipe left", "swipe right"); // back onto the lowered blade
 		Assert.Equal(75, Player.CurrentHP, 0);
+		ObjectPool.Instance.PoolObject(blade.transform.parent.gameObject);
+		Assert.Same(blade.transform.parent.gameObject, Place("MovingHazard", 2, 6));
+		float y = blade.transform.position.y;
+		t.Do("wait 2.6");
+		Assert.True(Math.Abs(blade.transform.position.y - y) > 1, "the blade moves again after the pool");
 
 		t.Reload();
 		t.Play();
@@ -372,7 +391,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void Skills_SmashStealHealthAndHuntAct()
+	public void Skills_SmashStealHealthHuntAndSummonAct()
 	{
 		using var t = new TestHost();
 		t.SelectSkills((1, 1), (2, 1), (3, 2)); // Assassinate (hunt), RageSmash, Thirst (+5 HP a kill)
@@ -391,6 +410,14 @@ public class RuleTests
 		Assert.True(near.IsDie);
 		Assert.False(far.IsDie); // out of reach: more than 3 rows ahead
 		Assert.False(Player.IsImmortal);
+
+		t.SelectSkills((1, 3)); // SummonDog
+		t.Play();
+		Player.CurrentMP = 100;
+		t.Host.SettleFrames = 0;
+		t.Do("tap", "click skillRightBtn", "click skillRightBtn"); // pressed twice during the hop
+		t.Do("wait 0.5");
+		Assert.Equal(3, EngineHost.SceneObjects.Count(g => g.GetComponent<SpiritController>() != null)); // one set of spirits for one mana bar
 		NoErrors();
 	}
 }

@@ -35,9 +35,9 @@ public class SummonSpiritController : SkillController
 
 	private IEnumerator SummonMonster()
 	{
+		playerController.CurrentMP = 0;
 		// Queued jumps are dropped and the player turns to face +z before the summon animation
 		// plays.
-		playerController.CurrentMP = 0;
 		playerController.JumpList.Clear ();
 		playerController.JumpBackList.Clear ();
 		playerController.transform.LookAt (new Vector3(playerController.transform.position.x,playerController.transform.position.y,playerController.transform.position.z + 1));

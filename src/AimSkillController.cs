@@ -55,7 +55,7 @@ public class AimSkillController : SkillController {
 				break;
 			}
 			GameObject firedObject = ObjectPool.Instance.GetObjectForType(fireObject.ToString());
-			FiredObjectController firedControllerController = firedObject.GetComponent<FiredObjectController>();			
+			FiredObjectController firedObjectController = firedObject.GetComponent<FiredObjectController>();			
 
 			EnemyController enemyController = GameManager.Instance.EnemyList[0].GetComponent<EnemyController>();
 			Vector3 target = enemyController.transform.position;
@@ -70,12 +70,12 @@ public class AimSkillController : SkillController {
 			firedObject.transform.position = playerController.transform.position + posObject;
 			// Cells are 3 units and x is offset by one cell: x = 3 gives column 2, and z = 6 gives
 			// row 2.
-			firedControllerController.LocalTarget[0] = (int)((3 + enemyController.transform.position.x) / 3);
-			firedControllerController.LocalTarget[1] = (int)(enemyController.transform.position.z / 3);
-			firedControllerController.MaxHeight = curvature;
-			firedControllerController.TimeMove = timeMoveObject;
-			firedControllerController.IsFree = true;
-			firedControllerController.TargetTag = "Enemy";
+			firedObjectController.LocalTarget[0] = (int)((3 + enemyController.transform.position.x) / 3);
+			firedObjectController.LocalTarget[1] = (int)(enemyController.transform.position.z / 3);
+			firedObjectController.MaxHeight = curvature;
+			firedObjectController.TimeMove = timeMoveObject;
+			firedObjectController.IsFree = true;
+			firedObjectController.TargetTag = "Enemy";
 			stack--;
 		}
 		ObjectPool.Instance.PoolObject(effect);

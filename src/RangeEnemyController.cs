@@ -85,12 +85,12 @@ public class RangeEnemyController : EnemyController
 
                         //Target Effect
                         var effect = ObjectPool.Instance.GetObjectForType("AimEffect"); //Tao hieu ung bao truoc
-                        var seflDestroy = effect.GetComponent<SelfDestroy>();
+                        var selfDestroy = effect.GetComponent<SelfDestroy>();
                         // Lane 0, 1 and 2 map to x -3, 0 and 3; the row maps to z = row * 3.
-                        seflDestroy.transform.position = new Vector3(-3 + targetCurrent[0] * 3, 0.02f, targetCurrent[1] * 3);
+                        selfDestroy.transform.position = new Vector3(-3 + targetCurrent[0] * 3, 0.02f, targetCurrent[1] * 3);
                         // The marker stays for the full delay plus the projectile's flight time,
                         // so it is still shown when the projectile lands.
-                        seflDestroy.timeDestroy = timeMoveHazard + timeFireDelay;
+                        selfDestroy.timeDestroy = timeMoveHazard + timeFireDelay;
                         
                         var t = timeFireDelay;
                         // The delay is split in half: one half before the projectile spawns, the

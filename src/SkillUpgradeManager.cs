@@ -76,16 +76,16 @@ public class SkillUpgradeManager : MonoBehaviour
 	{
 		// A display copy of the current character: animator off, placed at the origin and turned
 		// 180 degrees. Only it and its direct children get layer 0.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(CharacterManager.Instance.characters[CharacterManager.Instance.CurrentCharacterIndex]);
-		gameObject.GetComponent<Animator>().enabled = false;
-		if (gameObject != null)
+		GameObject characterObject = UnityEngine.Object.Instantiate<GameObject>(CharacterManager.Instance.characters[CharacterManager.Instance.CurrentCharacterIndex]);
+		characterObject.GetComponent<Animator>().enabled = false;
+		if (characterObject != null)
 		{
-			gameObject.transform.rotation = Quaternion.Euler(0f, -180f, 0f);
-			gameObject.transform.position = new Vector3(0f, 0f, 0f);
-			gameObject.layer = 0;
-			for (int i = 0; i < gameObject.transform.childCount; i++)
+			characterObject.transform.rotation = Quaternion.Euler(0f, -180f, 0f);
+			characterObject.transform.position = new Vector3(0f, 0f, 0f);
+			characterObject.layer = 0;
+			for (int i = 0; i < characterObject.transform.childCount; i++)
 			{
-				gameObject.transform.GetChild(i).gameObject.layer = 0;
+				characterObject.transform.GetChild(i).gameObject.layer = 0;
 			}
 		}
 		else
@@ -98,7 +98,7 @@ public class SkillUpgradeManager : MonoBehaviour
 		{
 			if (base.transform.GetChild(i).tag.Equals("Body"))
 			{
-				gameObject = base.transform.GetChild(i).gameObject;
+				characterObject = base.transform.GetChild(i).gameObject;
 				break;
 			}
 			if (i == base.transform.childCount - 1)
@@ -106,20 +106,20 @@ public class SkillUpgradeManager : MonoBehaviour
 				UnityEngine.Debug.Log("Miss BodyPlayer");
 			}
 		}
-		if (gameObject != null)
+		if (characterObject != null)
 		{
 			// SkillTreeController is expected on the Body's first child.
-			if (gameObject.transform.GetChild(0).GetComponent<SkillTreeController>() != null)
+			if (characterObject.transform.GetChild(0).GetComponent<SkillTreeController>() != null)
 			{
-				this.skillTreeController = gameObject.transform.GetChild(0).GetComponent<SkillTreeController>();
+				this.skillTreeController = characterObject.transform.GetChild(0).GetComponent<SkillTreeController>();
 			}
 			else
 			{
 				print("Miss SkillTreeController of body GameObject of Player");
 			}
-			if (gameObject.GetComponent<Character>() != null)
+			if (characterObject.GetComponent<Character>() != null)
 			{
-				this.character = gameObject.GetComponent<Character>();
+				this.character = characterObject.GetComponent<Character>();
 			}
 			else
 			{
@@ -175,23 +175,23 @@ public class SkillUpgradeManager : MonoBehaviour
 		{
 			this.SkillButtonGroup[this.currentBranch[0]][this.currentBranch[1]].ReleaseButtonUp();
 		}
-		SkillData[] array = null;
+		SkillData[] skillBranch = null;
 		switch (buttonID[0])
 		{
 		case 0:
-			array = this.skillTreeController.SkillBrach0;
+			skillBranch = this.skillTreeController.SkillBrach0;
 			break;
 		case 1:
-			array = this.skillTreeController.SkillBrach1;
+			skillBranch = this.skillTreeController.SkillBrach1;
 			break;
 		case 2:
-			array = this.skillTreeController.SkillBrach2;
+			skillBranch = this.skillTreeController.SkillBrach2;
 			break;
 		case 3:
-			array = this.skillTreeController.SkillBrach3;
+			skillBranch = this.skillTreeController.SkillBrach3;
 			break;
 		case 4:
-			array = this.skillTreeController.SkillBrach4;
+			skillBranch = this.skillTreeController.SkillBrach4;
 			break;
 		}
 		this.currentBranch[0] = buttonID[0];
@@ -202,8 +202,8 @@ public class SkillUpgradeManager : MonoBehaviour
 		{
 			base.StopCoroutine(this.skillTextCoroutine);
 		}
-		this.skillTextCoroutine = base.StartCoroutine(this.ShowSkillText(this.SetStringText(array[this.currentBranch[1]])));
-		this.ShowUI(array, buttonID[1]);
+		this.skillTextCoroutine = base.StartCoroutine(this.ShowSkillText(this.SetStringText(skillBranch[this.currentBranch[1]])));
+		this.ShowUI(skillBranch, buttonID[1]);
 	}
 
 	/// <summary>
@@ -270,51 +270,51 @@ public class SkillUpgradeManager : MonoBehaviour
 	/// </summary>
 	private void AddBranchSkillBtn(SkillData[] SkillBrach, int pointer, ref Vector2 originalPos, ref float originalY)
 	{
-		List<SkillButtonController> list = new List<SkillButtonController>();
+		List<SkillButtonController> branchButtons = new List<SkillButtonController>();
 		for (int i = 0; i < SkillBrach.Length; i++)
 		{
-			GameObject objectForType = ObjectPool.Instance.GetObjectForType("SkillButton");
-			SkillButtonController component = objectForType.GetComponent<SkillButtonController>();
-			component.ButtonId = new int[]
+			GameObject buttonObject = ObjectPool.Instance.GetObjectForType("SkillButton");
+			SkillButtonController button = buttonObject.GetComponent<SkillButtonController>();
+			button.ButtonId = new int[]
 			{
 				pointer,
 				i
 			};
-			component.skillImg.sprite = SkillBrach[i].skillSprite;
-			component.skillPointText.text = SkillBrach[i].skillPoint.ToString();
-			component.coinText.text = SkillBrach[i].Coin.ToString();
+			button.skillImg.sprite = SkillBrach[i].skillSprite;
+			button.skillPointText.text = SkillBrach[i].skillPoint.ToString();
+			button.coinText.text = SkillBrach[i].Coin.ToString();
 			if (SkillBrach[i].isUnlock)
 			{
-				component.UnlockButton();
-				component.skillPointText.enabled = false;
-				component.coinText.enabled = false;
+				button.UnlockButton();
+				button.skillPointText.enabled = false;
+				button.coinText.enabled = false;
 			}
 			else
 			{
-				component.LockButton();
-				component.lockRoot();
+				button.LockButton();
+				button.lockRoot();
 			}
 			if (SkillBrach[i].isSelected)
 			{
-				component.highlightImg.enabled = true;
+				button.highlightImg.enabled = true;
 			}
 			// Without preSkill the link line is hidden. With it, the line is shown unlocked only
 			// when the previous skill is unlocked.
 			if (!SkillBrach[i].preSkill)
 			{
-				component.DisableRoot();
+				button.DisableRoot();
 			}
 			else if (i - 1 >= 0 && SkillBrach[i - 1].isUnlock)
 			{
-				component.UnlockRoot();
+				button.UnlockRoot();
 			}
-			objectForType.transform.SetParent(this.contentScollView.transform);
-			objectForType.transform.localPosition = new Vector3(originalPos.x, originalPos.y, 0f);
-			objectForType.transform.localScale = new Vector3(1f, 1f, 1f);
+			buttonObject.transform.SetParent(this.contentScollView.transform);
+			buttonObject.transform.localPosition = new Vector3(originalPos.x, originalPos.y, 0f);
+			buttonObject.transform.localScale = new Vector3(1f, 1f, 1f);
 			originalPos.y -= 90f;
-			list.Add(component);
+			branchButtons.Add(button);
 		}
-		this.SkillButtonGroup.Add(list);
+		this.SkillButtonGroup.Add(branchButtons);
 		originalPos.x += 120f;
 		originalPos.y = originalY;
 	}
@@ -523,20 +523,20 @@ public class SkillUpgradeManager : MonoBehaviour
 				number = skillData.skillValue;
 			}
 		}
-		char[] array = text.ToCharArray();
-		string[] array2 = new string[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		char[] characters = text.ToCharArray();
+		string[] letters = new string[characters.Length];
+		for (int i = 0; i < characters.Length; i++)
 		{
-			array2[i] = array[i].ToString();
+			letters[i] = characters[i].ToString();
 		}
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < letters.Length; i++)
 		{
-			if (array2[i].Equals("*"))
+			if (letters[i].Equals("*"))
 			{
-				array2[i] = number.ToString();
+				letters[i] = number.ToString();
 			}
 		}
-		return array2;
+		return letters;
 	}
 
 	private IEnumerator ShowChoiceBoard()
@@ -591,14 +591,14 @@ public class SkillUpgradeManager : MonoBehaviour
 		Color efxColor = Color.Lerp(this.colorCoinText, Color.red, 0.6f);
 		int efxSize = this.fontSize + 2;
 		float t1 = 10f;
-		bool ischance = false;
+		bool isWarningShown = false;
 		while (t1 > 0f)
 		{
 			for (float t2 = 0.1f; t2 > 0f; t2 -= Time.deltaTime)
 			{
 				yield return null;
 			}
-			if (ischance)
+			if (isWarningShown)
 			{
 				this.coinText.color = this.colorCoinText;
 				this.coinText.fontSize = this.fontSize;
@@ -608,7 +608,7 @@ public class SkillUpgradeManager : MonoBehaviour
 				this.coinText.color = efxColor;
 				this.coinText.fontSize = efxSize;
 			}
-			ischance = !ischance;
+			isWarningShown = !isWarningShown;
 			t1 -= 1f;
 			yield return null;
 		}
@@ -622,14 +622,14 @@ public class SkillUpgradeManager : MonoBehaviour
 		Color efxColor = Color.Lerp(this.colorPointText, Color.red, 0.6f);
 		int efxSize = this.fontSize + 2;
 		float t1 = 10f;
-		bool ischance = false;
+		bool isWarningShown = false;
 		while (t1 > 0f)
 		{
 			for (float t2 = 0.1f; t2 > 0f; t2 -= Time.deltaTime)
 			{
 				yield return null;
 			}
-			if (ischance)
+			if (isWarningShown)
 			{
 				this.skillPointText.color = this.colorPointText;
 				this.skillPointText.fontSize = this.fontSize;
@@ -639,7 +639,7 @@ public class SkillUpgradeManager : MonoBehaviour
 				this.skillPointText.color = efxColor;
 				this.skillPointText.fontSize = efxSize;
 			}
-			ischance = !ischance;
+			isWarningShown = !isWarningShown;
 			t1 -= 1f;
 			yield return null;
 		}

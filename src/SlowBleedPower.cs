@@ -19,8 +19,8 @@ public class SlowBleedPower : CollectObjectController
 			// runs.
 			this.colliderUnit.enabled = false;
 			this.isActive = true;
-			GameObject objectForType = ObjectPool.Instance.GetObjectForType("SlowBleedEffect");
-			objectForType.transform.position = new Vector3(base.transform.position.x, base.transform.position.y + 0.3f, base.transform.position.z);
+			GameObject effect = ObjectPool.Instance.GetObjectForType("SlowBleedEffect");
+			effect.transform.position = new Vector3(base.transform.position.x, base.transform.position.y + 0.3f, base.transform.position.z);
 			this.InvokeBuffPack();
 			base.StartCoroutine(this.ActivePower());
 		}
@@ -44,29 +44,29 @@ public class SlowBleedPower : CollectObjectController
 
 	private void InvokeBuffPack()
 	{
-		GameObject gameObject = null;
+		GameObject newBuff = null;
 		BuffPackController buffPackController = null;
-		bool flag = false;
+		bool isAvailable = false;
 		// Reuses an existing SlowBleed buff pack and resets its timer text. Only if none exists is
 		// a new one taken from the pool. Every child of BuffPanel must have a BuffPackController.
 		for (int i = 0; i < this.BuffPanel.transform.childCount; i++)
 		{
-			gameObject = this.BuffPanel.transform.GetChild(i).gameObject;
+			newBuff = this.BuffPanel.transform.GetChild(i).gameObject;
 			buffPackController = this.BuffPanel.transform.GetChild(i).GetComponent<BuffPackController>();
 			if (buffPackController.NameBuff == "SlowBleed")
 			{
-				flag = true;
+				isAvailable = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!isAvailable)
 		{
-			gameObject = ObjectPool.Instance.GetObjectForType("BuffPack");
-			buffPackController = gameObject.GetComponent<BuffPackController>();
+			newBuff = ObjectPool.Instance.GetObjectForType("BuffPack");
+			buffPackController = newBuff.GetComponent<BuffPackController>();
 			buffPackController.isShowText = true;
 			buffPackController.Type = TypeBuff.Time;
-			gameObject.transform.SetParent(this.BuffPanel.transform, true);
-			gameObject.transform.localScale = Vector3.one;
+			newBuff.transform.SetParent(this.BuffPanel.transform, true);
+			newBuff.transform.localScale = Vector3.one;
 			buffPackController.icon.sprite = this.powerIcon;
 			buffPackController.indexText.text = this.timeActive.ToString();
 			buffPackController.NameBuff = "SlowBleed";

@@ -58,18 +58,18 @@ public class SpiritController : MonoBehaviour
 		{
 		case "Enemy":
 		{
-			EnemyController component = other.transform.GetComponent<EnemyController>();
+			EnemyController enemy = other.transform.GetComponent<EnemyController>();
 			// Only an enemy at 1 HP or less dies. Others lose one point.
-			if (component.HealthPoint <= 1)
+			if (enemy.HealthPoint <= 1)
 			{
 				SoundManager.Instance.PlaySound(SoundManager.Instance.kill, true, 1f);
-				GameObject objectForType = ObjectPool.Instance.GetObjectForType("BloodEffect");
-				objectForType.transform.position = new Vector3(other.transform.position.x, other.transform.position.y + 0.5f, other.transform.position.z);
+				GameObject effect = ObjectPool.Instance.GetObjectForType("BloodEffect");
+				effect.transform.position = new Vector3(other.transform.position.x, other.transform.position.y + 0.5f, other.transform.position.z);
 				this.playerController.StepReset = 0;
-				this.playerController.CurrentHP += component.HPRegen;
+				this.playerController.CurrentHP += enemy.HPRegen;
 				// The XP gain uses BonusXP before its increment. With BonusXP 2 and enemy XP 5,
 				// the player gains 7, and BonusXP becomes 3, capped at maxBonusXP.
-				this.playerController.CurrentXP += component.XP + this.playerController.BonusXP;
+				this.playerController.CurrentXP += enemy.XP + this.playerController.BonusXP;
 				if (this.playerController.CurrentHP > this.playerController.MaxHP)
 				{
 					this.playerController.CurrentHP = this.playerController.MaxHP;
@@ -85,7 +85,7 @@ public class SpiritController : MonoBehaviour
 			}
 			else
 			{
-				component.HealthPoint--;
+				enemy.HealthPoint--;
 			}
 			break;
 		}

@@ -35,14 +35,14 @@ public class SquareGroundController : MonoBehaviour
 	{
 		base.StartCoroutine(this.LoadMaterial());
 		base.StartCoroutine(this.SelfDestroy());
-		int[] array = new int[]
+		int[] angles = new int[]
 		{
 			0,
 			90,
 			180,
 			270
 		};
-		base.transform.rotation = Quaternion.Euler(0f, (float)array[Random.Range(0, array.Length)], 0f);
+		base.transform.rotation = Quaternion.Euler(0f, (float)angles[Random.Range(0, angles.Length)], 0f);
 	}
 
 	private void Start()

@@ -121,9 +121,8 @@ public class EnemyController : MonoBehaviour
         yield return new WaitForSeconds(.1f);
         while (!IsDie)
         {
-            // Mathf.Abs(9) is just 9: turns only while less than 9 units ahead of the player,
-            // including once passed.
-            if (transform.position.z - playerController.transform.position.z < Mathf.Abs(9))
+            // Turns only while less than 9 units ahead of the player, including once passed.
+            if (transform.position.z - playerController.transform.position.z < 9)
             {
                 Vector3 t = playerController.transform.position;
                 t.y = transform.position.y;

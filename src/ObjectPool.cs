@@ -94,7 +94,7 @@ public class ObjectPool : MonoBehaviour {
 	/// "(Clone)".
 	/// </summary>
 	GameObject NewCopy (GameObject prefab) {
-		GameObject newObj = Instantiate(prefab) as GameObject;
+		GameObject newObj = Instantiate(prefab);
 		newObj.name = prefab.name;
 		newObj.SetActive(true);
 		return newObj;

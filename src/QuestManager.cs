@@ -128,7 +128,7 @@ public class QuestManager : MonoBehaviour {
 			pooledObjects[inspectorIndex] = new List<GameObject>();
 			
 			// Create an object to start the pool off with.
-			GameObject newObj = Instantiate (objectPrefab)as GameObject;
+			GameObject newObj = Instantiate (objectPrefab);
 			newObj.name = objectPrefab.name;
 			PoolObject(newObj);
 			inspectorIndex++;
@@ -140,7 +140,7 @@ public class QuestManager : MonoBehaviour {
 		} else {
 			// Taken and pooled again at once so questObject refers to the quest for the text built
 			// below.
-			questObject = GetQuestForType(currentQuestName.ToString(), true);	
+			questObject = GetQuestForType(currentQuestName, true);	
 			PoolObject (questObject);
 		}
 		if (UpdateNewIcon != null) {
@@ -168,7 +168,7 @@ public class QuestManager : MonoBehaviour {
 		while(true) {
 			if(GameManager.Instance.GameState == GameState.Playing) {
 				if(IsQuestEnable) {
-					questObject = GetQuestForType(currentQuestName.ToString(), true);	
+					questObject = GetQuestForType(currentQuestName, true);	
 				}
 				yield break;
 			}
@@ -191,7 +191,7 @@ public class QuestManager : MonoBehaviour {
 					pooledObject.SetActive (true);
 					return pooledObject;
 				} else if (!onlyPooled) {
-					return Instantiate (objectPrefabs[i]) as GameObject;
+					return Instantiate (objectPrefabs[i]);
 				}
 				break;
 			}
@@ -279,7 +279,7 @@ public class QuestManager : MonoBehaviour {
 		//random quest
 		string questName = nameList[Random.Range(0, objectPrefabs.Length)];
 		// Fetched only to read its typeQuest, then returned to the pool below.
-		questObject = GetQuestForType(questName.ToString(), true);
+		questObject = GetQuestForType(questName, true);
 		currentTypeQuest = questObject.GetComponent<QuestController>().typeQuest;
 		currentQuestName = questName;
 		IsQuestEnable = false;

@@ -92,10 +92,9 @@ public class RangeEnemyController : EnemyController
                         // so it is still shown when the projectile lands.
                         selfDestroy.timeDestroy = timeMoveHazard + timeFireDelay;
                         
-                        var t = timeFireDelay;
                         // The delay is split in half: one half before the projectile spawns, the
                         // other before it is released.
-                        yield return new WaitForSeconds(t / 2);
+                        yield return new WaitForSeconds(timeFireDelay / 2);
 
 
                         //Quay mat vao muc tieu
@@ -107,7 +106,7 @@ public class RangeEnemyController : EnemyController
                         fireGameObject.transform.position = transform.position + LocalPosHazard;
                         ani.SetBool("IsFire", false);
 
-                        yield return new WaitForSeconds(t / 2);
+                        yield return new WaitForSeconds(timeFireDelay / 2);
 
                         //Kiem tra muc tieu
                         if (playerController.transform.position.z <= transform.position.z)

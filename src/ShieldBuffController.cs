@@ -31,15 +31,14 @@ public class ShieldBuffController : SkillController
 
 		yield return new WaitForSeconds (0.1f);
 
-		var _timeBuff = BuffPanel;
 		GameObject newBuff = null;
 		BuffPackController _buffPackController = null;
 		bool isAvailable = false;
 		// Finds an existing "Shield" icon so that re-enabling the skill updates that icon instead
 		// of adding a second one.
-		for (int i = 0; i < _timeBuff.transform.childCount; i++) {
-			newBuff = _timeBuff.transform.GetChild (i).gameObject;
-			_buffPackController = _timeBuff.transform.GetChild (i).GetComponent<BuffPackController> ();
+		for (int i = 0; i < BuffPanel.transform.childCount; i++) {
+			newBuff = BuffPanel.transform.GetChild (i).gameObject;
+			_buffPackController = BuffPanel.transform.GetChild (i).GetComponent<BuffPackController> ();
 			if (_buffPackController.NameBuff == "Shield") {
 				isAvailable = true;
 				break;

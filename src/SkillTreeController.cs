@@ -40,8 +40,7 @@ public class SkillTreeController : MonoBehaviour
 		}
 		if (transform.parent.GetComponent<Character> ().characterSequenceNumber == CharacterManager.Instance.CurrentCharacterIndex) {
 			character = transform.parent.GetComponent<Character>();
-			PlayerData playerData = new PlayerData ();
-			playerData = SaveLoadManager.LoadPlayer (character);
+			PlayerData playerData = SaveLoadManager.LoadPlayer (character);
 			// A null save means a new character, so defaults are written and saved at once.
 			if (playerData == null) {
 				CreateNewInfo ();
@@ -201,14 +200,12 @@ public class SkillTreeController : MonoBehaviour
 					// types get no HUD image.
 					if (_skillController.skillType == SkillType.Launch) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach0 [i].skillSprite;
-							AddImgSkill (_sprite, 0);
+							AddImgSkill (SkillBrach0 [i].skillSprite, 0);
 						}
 					}
 					if (_skillController.skillType == SkillType.Ultimate) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach0 [i].skillSprite;
-							AddImgSkill (_sprite, 1);
+							AddImgSkill (SkillBrach0 [i].skillSprite, 1);
 						}
 					}
 					break;
@@ -223,14 +220,12 @@ public class SkillTreeController : MonoBehaviour
 					_skillController.SkillValue = SkillBrach1 [i].skillValue;
 					if (_skillController.skillType == SkillType.Launch) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach1 [i].skillSprite;
-							AddImgSkill (_sprite, 0);
+							AddImgSkill (SkillBrach1 [i].skillSprite, 0);
 						}
 					}
 					if (_skillController.skillType == SkillType.Ultimate) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach1 [i].skillSprite;
-							AddImgSkill (_sprite, 1);
+							AddImgSkill (SkillBrach1 [i].skillSprite, 1);
 						}
 					}
 					break;
@@ -245,14 +240,12 @@ public class SkillTreeController : MonoBehaviour
 					_skillController.SkillValue = SkillBrach2 [i].skillValue;
 					if (_skillController.skillType == SkillType.Launch) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach2 [i].skillSprite;
-							AddImgSkill (_sprite, 0);
+							AddImgSkill (SkillBrach2 [i].skillSprite, 0);
 						}
 					}
 					if (_skillController.skillType == SkillType.Ultimate) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach2 [i].skillSprite;
-							AddImgSkill (_sprite, 1);
+							AddImgSkill (SkillBrach2 [i].skillSprite, 1);
 						}
 					}
 					break;
@@ -267,14 +260,12 @@ public class SkillTreeController : MonoBehaviour
 					_skillController.SkillValue = SkillBrach3 [i].skillValue;
 					if (_skillController.skillType == SkillType.Launch) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach3 [i].skillSprite;
-							AddImgSkill (_sprite, 0);
+							AddImgSkill (SkillBrach3 [i].skillSprite, 0);
 						}
 					}
 					if (_skillController.skillType == SkillType.Ultimate) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach3 [i].skillSprite;
-							AddImgSkill (_sprite, 1);
+							AddImgSkill (SkillBrach3 [i].skillSprite, 1);
 						}
 					}
 					break;
@@ -289,14 +280,12 @@ public class SkillTreeController : MonoBehaviour
 					_skillController.SkillValue = SkillBrach4 [i].skillValue;
 					if (_skillController.skillType == SkillType.Launch) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach4 [i].skillSprite;
-							AddImgSkill (_sprite, 0);
+							AddImgSkill (SkillBrach4 [i].skillSprite, 0);
 						}
 					}
 					if (_skillController.skillType == SkillType.Ultimate) {
 						if (AddImgSkill != null) {
-							var _sprite = SkillBrach4 [i].skillSprite;
-							AddImgSkill (_sprite, 1);
+							AddImgSkill (SkillBrach4 [i].skillSprite, 1);
 						}
 					}
 					break;

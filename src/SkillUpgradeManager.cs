@@ -142,7 +142,7 @@ public class SkillUpgradeManager : MonoBehaviour
 		AndroidAdManager.Instance.TDonEvent(AndroidAdManager.TDEventType.TD_OtherEvent, "点击观看广告获得金币奖励按钮");
 		AndroidAdManager.Instance.SendOPPOID(AndroidAdManager.OPPOID.ENTER_SKILLSETINGS_AD);
 		AndroidAdManager.Instance.ShowToast("点击广告才可以获得奖励哦!!");
-		AndroidAdManager.Instance.ShowInterstitialAd(new Action(this.ShowRewardUI), null);
+		AndroidAdManager.Instance.ShowInterstitialAd(this.ShowRewardUI, null);
 	}
 
 	public void ShowRewardUI()
@@ -221,8 +221,7 @@ public class SkillUpgradeManager : MonoBehaviour
 			this.UpdateSkillTree();
 			skillData[posInbranch].isSelected = true;
 			this.skillDataCurrent = skillData[posInbranch];
-			PlayerController playerController = null;
-			SaveLoadManager.SavePlayer(playerController, this.skillTreeController, this.character);
+			SaveLoadManager.SavePlayer(null, this.skillTreeController, this.character);
 		}
 		else if (skillData[posInbranch].Coin <= CoinManager.Instance.Coins)
 		{
@@ -329,7 +328,6 @@ public class SkillUpgradeManager : MonoBehaviour
 		this.AddBranchSkillBtn(this.skillTreeController.SkillBrach2, 2, ref originalPos, ref originalY);
 		this.AddBranchSkillBtn(this.skillTreeController.SkillBrach3, 3, ref originalPos, ref originalY);
 		this.AddBranchSkillBtn(this.skillTreeController.SkillBrach4, 4, ref originalPos, ref originalY);
-		yield break;
 	}
 
 	/// <summary>
@@ -350,9 +348,8 @@ public class SkillUpgradeManager : MonoBehaviour
 		CoinManager.Instance.RemoveCoins(this.skillDataCurrent.Coin);
 		this.skillTreeController.SkillPoint -= this.skillDataCurrent.skillPoint;
 		this.UpdateSkillTree();
-		PlayerController playerController = null;
 		this.UpdateCoinSkillValue();
-		SaveLoadManager.SavePlayer(playerController, this.skillTreeController, this.character);
+		SaveLoadManager.SavePlayer(null, this.skillTreeController, this.character);
 	}
 
 	/// <summary>
@@ -420,7 +417,6 @@ public class SkillUpgradeManager : MonoBehaviour
 			this.detailSkillText.text += skillString[i];
 			yield return new WaitForSeconds(0.02f);
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -558,7 +554,6 @@ public class SkillUpgradeManager : MonoBehaviour
 				this.choiceBoard.transform.localPosition = new Vector3(this.originPosChoice.x - distanceMove, this.originPosChoice.y, this.originPosChoice.z);
 			}
 		}
-		yield break;
 	}
 
 	private IEnumerator HideChoiceBoard()
@@ -579,7 +574,6 @@ public class SkillUpgradeManager : MonoBehaviour
 				this.choiceBoard.transform.localPosition = new Vector3(this.originPosChoice.x, this.originPosChoice.y, this.originPosChoice.z);
 			}
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -614,7 +608,6 @@ public class SkillUpgradeManager : MonoBehaviour
 		}
 		this.coinText.color = this.colorCoinText;
 		this.coinText.fontSize = this.fontSize;
-		yield break;
 	}
 
 	private IEnumerator WarningSkillPoint()
@@ -645,7 +638,6 @@ public class SkillUpgradeManager : MonoBehaviour
 		}
 		this.skillPointText.color = this.colorPointText;
 		this.skillPointText.fontSize = this.fontSize;
-		yield break;
 	}
 
 	public GameObject SkillTreeBoard;

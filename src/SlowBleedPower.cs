@@ -39,7 +39,6 @@ public class SlowBleedPower : CollectObjectController
 		this.isActive = false;
 		GameManager.Instance.CountPower--;
 		ObjectPool.Instance.PoolObject(base.gameObject);
-		yield break;
 	}
 
 	private void InvokeBuffPack()

@@ -49,7 +49,6 @@ public class SpiritController : MonoBehaviour
 		GameObject effect = ObjectPool.Instance.GetObjectForType(this.deathEffect.ToString());
 		effect.transform.position = base.transform.position;
 		ObjectPool.Instance.PoolObject(base.gameObject);
-		yield break;
 	}
 
 	private void OnTriggerEnter(Collider other)

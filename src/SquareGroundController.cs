@@ -42,7 +42,7 @@ public class SquareGroundController : MonoBehaviour
 			180,
 			270
 		};
-		base.transform.rotation = Quaternion.Euler(0f, (float)angles[Random.Range(0, angles.Length)], 0f);
+		base.transform.rotation = Quaternion.Euler(0f, angles[Random.Range(0, angles.Length)], 0f);
 	}
 
 	private void Start()
@@ -78,7 +78,6 @@ public class SquareGroundController : MonoBehaviour
 		{
 			this.meshUnit.sharedMaterial = GameManager.Instance.squareGroundMaterialSub[this.Index];
 		}
-		yield break;
 	}
 
 	private PlayerController playerController;

@@ -215,7 +215,7 @@ public class UIManager : MonoBehaviour
         // experienceUp of 100, level 3 needs 300.
         int maxExp = minLevel * GameManager.Instance.experienceUp;
         float currentExp = startExp;
-        currentXPText.text = (startExp + " / " + maxExp).ToString();
+        currentXPText.text = startExp + " / " + maxExp;
         // Lerp(0, maxExp, 0.7) equals 0.7 × maxExp. Filling a whole level therefore takes about
         // 1.4 seconds, however large the level's requirement is.
         float speedRun = Mathf.Lerp(0, maxExp, 0.7f);
@@ -232,7 +232,7 @@ public class UIManager : MonoBehaviour
                     Vector3 scale = new Vector3(1f, 1f, 1f);
                     scale.x = (currentExp) / (minLevel * GameManager.Instance.experienceUp);
                     expBar.transform.localScale = scale;
-                    currentXPText.text = ((int)currentExp + " / " + minLevel * GameManager.Instance.experienceUp).ToString();
+                    currentXPText.text = (int)currentExp + " / " + minLevel * GameManager.Instance.experienceUp;
                     yield return null;
                 }
                 minLevel++;
@@ -252,7 +252,7 @@ public class UIManager : MonoBehaviour
                     Vector3 scale = new Vector3(1f, 1f, 1f);
                     scale.x = (currentExp) / (maxLevel * GameManager.Instance.experienceUp);
                     expBar.transform.localScale = scale;
-                    currentXPText.text = ((int)currentExp + " / " + minLevel * GameManager.Instance.experienceUp).ToString();
+                    currentXPText.text = (int)currentExp + " / " + minLevel * GameManager.Instance.experienceUp;
                     yield return null;
                 }
                 // Increasing minLevel past maxLevel is what ends the outer loop.
@@ -262,7 +262,7 @@ public class UIManager : MonoBehaviour
         }
         // Frame-time overshoot can push the displayed value past endExp. The exact final value and
         // bar scale are therefore written once the animation finishes.
-        currentXPText.text = (endExp + " / " + maxLevel * GameManager.Instance.experienceUp).ToString();
+        currentXPText.text = endExp + " / " + maxLevel * GameManager.Instance.experienceUp;
         Vector3 scale1 = new Vector3(1f, 1f, 1f);
         scale1.x = (float)endExp / (maxLevel * GameManager.Instance.experienceUp);
         expBar.transform.localScale = scale1;
@@ -899,10 +899,8 @@ public class UIManager : MonoBehaviour
         // activated.
         if (!ScreenshotSharer.Instance.disableSharing)
         {
-            Texture2D imgTex = ScreenshotSharer.Instance.CapturedScreenshot;
-            shareUIController.ImgTex = imgTex;
-            AnimatedClip animClip = ScreenshotSharer.Instance.RecordedClip;
-            shareUIController.AnimClip = animClip;
+            shareUIController.ImgTex = ScreenshotSharer.Instance.CapturedScreenshot;
+            shareUIController.AnimClip = ScreenshotSharer.Instance.RecordedClip;
             AndroidAdManager.Instance.Show2NInterstitialAd();
             shareUI.SetActive(true);
         }

@@ -70,8 +70,8 @@ public class AimSkillController : SkillController {
 			firedObject.transform.position = playerController.transform.position + posObject;
 			// Cells are 3 units and x is offset by one cell: x = 3 gives column 2, and z = 6 gives
 			// row 2.
-			firedObjectController.LocalTarget[0] = (int)((3 + enemyController.transform.position.x) / 3);
-			firedObjectController.LocalTarget[1] = (int)(enemyController.transform.position.z / 3);
+			firedObjectController.LocalTarget[0] = (int)((GameManager.SizeSquare + enemyController.transform.position.x) / GameManager.SizeSquare);
+			firedObjectController.LocalTarget[1] = (int)(enemyController.transform.position.z / GameManager.SizeSquare);
 			firedObjectController.MaxHeight = curvature;
 			firedObjectController.TimeMove = timeMoveObject;
 			firedObjectController.IsFree = true;

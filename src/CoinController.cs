@@ -36,7 +36,7 @@ public class CoinController : MonoBehaviour {
 		while (true) {
 			// The coin goes back to the pool once the player is more than 12 units past it along
 			// z.
-			if((playerController.transform.position.z - transform.position.z)>12f){
+			if((playerController.transform.position.z - transform.position.z)>GameManager.DistancePool){
 				ObjectPool.Instance.PoolObject(gameObject);
 			}
 			yield return null;

@@ -55,18 +55,18 @@ public class DashController : SkillController {
 		//create end point for dash
 		Vector3 endPos = playerController.transform.position;
 		// Each stack is one 3-unit cell: with SkillValue 4, z goes from 6 to 18.
-		endPos.z = playerController.transform.position.z + stack * 3;
+		endPos.z = playerController.transform.position.z + stack * GameManager.SizeSquare;
 		endPos.y = playerController.OriginalPos.y;
 		// Marks the next cell boundary. Passing it advances LocalPos[1] by one, so the grid row
 		// follows the dash.
-		float mileStone = playerController.transform.position.z + 3;
+		float mileStone = playerController.transform.position.z + GameManager.SizeSquare;
 
 		//change direction
 		playerController.transform.LookAt(playerController.transform.position + Vector3.forward);
 		while (playerController.transform.position.z < endPos.z) {			
 			if (playerController.transform.position.z > mileStone) {
 				playerController.LocalPos[1]++;
-				mileStone += 3;
+				mileStone += GameManager.SizeSquare;
 			}
 			playerController.transform.position = Vector3.MoveTowards(playerController.transform.position, endPos, Time.deltaTime * speedDash);
 			playerController.transform.Rotate(playerController.transform.right, speedRotate * Time.deltaTime);
@@ -85,7 +85,7 @@ public class DashController : SkillController {
 					case "Poision" :
 					case "Summon" :
 						endPos = playerController.transform.position;
-						endPos.z = playerController.transform.position.z + 3;
+						endPos.z = playerController.transform.position.z + GameManager.SizeSquare;
 						while (playerController.transform.position.z < endPos.z) {
 							playerController.transform.position = Vector3.MoveTowards(playerController.transform.position, endPos, Time.deltaTime * speedDash);
 							yield return null;
@@ -107,8 +107,8 @@ public class DashController : SkillController {
 		playerController.TrailRender.endWidth = endWidth;
 		playerController.IsImmortal = false;
 		// Recomputes the cell from the final position: x = 0 and z = 21 give cell (1, 7).
-		playerController.LocalPos[0] = (int)((playerController.transform.position.x + 3) / 3);
-		playerController.LocalPos[1] = (int)(playerController.transform.position.z / 3);
+		playerController.LocalPos[0] = (int)((playerController.transform.position.x + GameManager.SizeSquare) / GameManager.SizeSquare);
+		playerController.LocalPos[1] = (int)(playerController.transform.position.z / GameManager.SizeSquare);
 		playerController.transform.rotation = Quaternion.Euler(0, 0, 0);
 		playerController.Ani.SetInteger("animationIndex", 0);	
 	}

@@ -77,7 +77,7 @@ public class EnemyController : MonoBehaviour
         while (!IsDie)
         {
             //self destroy outside the screen
-            if (playerController.transform.position.z - transform.position.z > 12f)
+            if (playerController.transform.position.z - transform.position.z > GameManager.DistancePool)
             {
                 Debug.Log("pool");
                 // The count and list are decremented on both the left-behind path and the death

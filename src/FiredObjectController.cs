@@ -65,7 +65,7 @@ public class FiredObjectController : MonoBehaviour
         Vector3 startPos, endPos;
         startPos = transform.position;
         // Cells are 3 units apart with column 0 at x = -3, so cell (2, 5) lands at (3, 0, 15).
-        endPos = new Vector3(-3 + LocalTarget[0] * 3, 0, LocalTarget[1] * 3);
+        endPos = new Vector3(-GameManager.SizeSquare + LocalTarget[0] * GameManager.SizeSquare, 0, LocalTarget[1] * GameManager.SizeSquare);
 
         float timeStamp = Time.time;
         Vector3 bending = Vector3.up * MaxHeight;
@@ -114,7 +114,7 @@ public class FiredObjectController : MonoBehaviour
     IEnumerator SelfDestroy()
     {
         yield return new WaitForSeconds(0.1f);
-        while ((playerController.transform.position.z - transform.position.z) <= 12f)
+        while ((playerController.transform.position.z - transform.position.z) <= GameManager.DistancePool)
         {
             //self destroy outside the screen
             yield return null;

@@ -49,7 +49,7 @@ public class FixedObjectController : MonoBehaviour
         yield return new WaitForSeconds(.02f);
         while (true)
         {
-            if (transform.position.z + 12f < playerController.transform.position.z)
+            if (transform.position.z + GameManager.DistancePool < playerController.transform.position.z)
             {
                 // While isActive is set the object is never pooled, even once passed.
                 if (!isActive)

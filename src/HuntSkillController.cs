@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public class HuntSkillController : SkillController {
 	/// <summary>
-	/// An enemy is in reach when it is at most 3 * huntArea = 9 units ahead in z.
+	/// An enemy is in reach when it is at most SizeSquare * huntArea = 9 units ahead in z.
 	/// </summary>
 	private const int huntArea = 3;
 	[Header("Config")]
@@ -56,7 +56,7 @@ public class HuntSkillController : SkillController {
 			Vector3 endPos = Vector3.zero;
 			// Only the z difference is tested, so any enemy level with or behind the player always
 			// qualifies.
-			if (GameManager.Instance.EnemyList[count].transform.position.z - playerController.transform.position.z <= 3 * huntArea) {
+			if (GameManager.Instance.EnemyList[count].transform.position.z - playerController.transform.position.z <= GameManager.SizeSquare * huntArea) {
 				endPos = GameManager.Instance.EnemyList[count].transform.position;
 				endPos.y = playerController.OriginalPos.y;
 				playerController.transform.LookAt(endPos);
@@ -66,8 +66,8 @@ public class HuntSkillController : SkillController {
 					yield return null;
 				}
 				playerController.transform.position = endPos;
-				playerController.LocalPos[0] = (int)((playerController.transform.position.x + 3)/ 3);
-				playerController.LocalPos[1] = (int)(playerController.transform.position.z / 3);
+				playerController.LocalPos[0] = (int)((playerController.transform.position.x + GameManager.SizeSquare)/ GameManager.SizeSquare);
+				playerController.LocalPos[1] = (int)(playerController.transform.position.z / GameManager.SizeSquare);
 				stack--;
 				yield return new WaitForSeconds(.1f);
 			}
@@ -77,6 +77,6 @@ public class HuntSkillController : SkillController {
 		}
 		playerController.IsImmortal = false;
 		// Snaps to the last recorded cell: LocalPos (2, 5) gives position (3, y, 15).
-		playerController.transform.position = new Vector3(-3 + (playerController.LocalPos[0] * 3), playerController.OriginalPos.y, playerController.LocalPos[1] * 3);
+		playerController.transform.position = new Vector3(-GameManager.SizeSquare + (playerController.LocalPos[0] * GameManager.SizeSquare), playerController.OriginalPos.y, playerController.LocalPos[1] * GameManager.SizeSquare);
 	}
 }

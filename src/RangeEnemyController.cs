@@ -71,7 +71,7 @@ public class RangeEnemyController : EnemyController
                             for (int i = 0; i < 3; i++)
                             {
                                 int[] temp = new int[2];
-                                temp[1] = (int)(transform.position.z / 3) - dz;
+                                temp[1] = (int)(transform.position.z / GameManager.SizeSquare) - dz;
                                 temp[0] = i;
                                 targetList.Add(temp);
                             }
@@ -87,7 +87,7 @@ public class RangeEnemyController : EnemyController
                         var effect = ObjectPool.Instance.GetObjectForType("AimEffect"); //Tao hieu ung bao truoc
                         var selfDestroy = effect.GetComponent<SelfDestroy>();
                         // Lane 0, 1 and 2 map to x -3, 0 and 3; the row maps to z = row * 3.
-                        selfDestroy.transform.position = new Vector3(-3 + targetCurrent[0] * 3, 0.02f, targetCurrent[1] * 3);
+                        selfDestroy.transform.position = new Vector3(-GameManager.SizeSquare + targetCurrent[0] * GameManager.SizeSquare, 0.02f, targetCurrent[1] * GameManager.SizeSquare);
                         // The marker stays for the full delay plus the projectile's flight time,
                         // so it is still shown when the projectile lands.
                         selfDestroy.timeDestroy = timeMoveHazard + timeFireDelay;
@@ -98,7 +98,7 @@ public class RangeEnemyController : EnemyController
 
 
                         //Quay mat vao muc tieu
-                        transform.LookAt(new Vector3(-3 + targetCurrent[0] * 3, transform.position.y, 3 * targetCurrent[1]));
+                        transform.LookAt(new Vector3(-GameManager.SizeSquare + targetCurrent[0] * GameManager.SizeSquare, transform.position.y, GameManager.SizeSquare * targetCurrent[1]));
 
 
                         //Tao object

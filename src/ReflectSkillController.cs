@@ -72,8 +72,8 @@ public class ReflectSkillController : SkillController
 			_gameObject.transform.position = pos;
 			// Converts world position to grid cells 3 units wide, offset by one column. For
 			// example, x = 0 gives column 1 and z = 9 gives row 3.
-			_fireObjectController.LocalTarget [0] = (int)((3f + _enemyController.transform.position.x) / 3);
-			_fireObjectController.LocalTarget [1] = (int)(_enemyController.transform.position.z/3);
+			_fireObjectController.LocalTarget [0] = (int)((GameManager.SizeSquare + _enemyController.transform.position.x) / GameManager.SizeSquare);
+			_fireObjectController.LocalTarget [1] = (int)(_enemyController.transform.position.z/GameManager.SizeSquare);
 			_fireObjectController.MaxHeight = curvature;
 			_fireObjectController.TargetTag = "Enemy";
 			_fireObjectController.TimeMove = timeMoveObject;

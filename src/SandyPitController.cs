@@ -28,7 +28,7 @@ public class SandyPitController : MonoBehaviour
         {
             // Once the pit is more than 12 units behind the player, it goes back to the pool and
             // the ground count drops by one. The check runs every 0.1 s.
-            if ((transform.position.z + 12) < playerController.transform.position.z)
+            if ((transform.position.z + GameManager.DistancePool) < playerController.transform.position.z)
             {
                 GameManager.Instance.CountGround--;
                 ObjectPool.Instance.PoolObject(gameObject);

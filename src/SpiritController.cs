@@ -37,7 +37,7 @@ public class SpiritController : MonoBehaviour
 			Vector3 startPos = base.transform.position;
 			// Each hop lands 3 units further on z at height 0, arcing by heightJump over timeJump
 			// seconds. With Step 3 from z 5, it lands at 8, 11 and 14.
-			Vector3 endPos = new Vector3(base.transform.position.x, 0f, base.transform.position.z + 3f);
+			Vector3 endPos = new Vector3(base.transform.position.x, 0f, base.transform.position.z + GameManager.SizeSquare);
 			while (Time.time < timeStamp + this.timeJump)
 			{
 				base.transform.position = PlayerController.CalculateCurvyMovement(startPos, endPos, bending, this.timeJump, Time.time, timeStamp);
@@ -63,7 +63,7 @@ public class SpiritController : MonoBehaviour
 			{
 				SoundManager.Instance.PlaySound(SoundManager.Instance.kill, true, 1f);
 				GameObject effect = ObjectPool.Instance.GetObjectForType("BloodEffect");
-				effect.transform.position = new Vector3(other.transform.position.x, other.transform.position.y + 0.5f, other.transform.position.z);
+				effect.transform.position = new Vector3(other.transform.position.x, other.transform.position.y + PosYEfx, other.transform.position.z);
 				this.playerController.StepReset = 0;
 				this.playerController.CurrentHP += enemy.HPRegen;
 				// The XP gain uses BonusXP before its increment. With BonusXP 2 and enemy XP 5,

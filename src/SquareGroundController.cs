@@ -56,7 +56,7 @@ public class SquareGroundController : MonoBehaviour
 		for (;;)
 		{
 			// Pooled once the player is more than 12 units further on z, checked every 0.02 s.
-			if (this.playerController.transform.position.z - base.transform.position.z > 12f)
+			if (this.playerController.transform.position.z - base.transform.position.z > GameManager.DistancePool)
 			{
 				ObjectPool.Instance.PoolObject(base.gameObject);
 			}

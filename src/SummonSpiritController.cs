@@ -66,7 +66,7 @@ public class SummonSpiritController : SkillController
 			var _spiritController = _gameObject.GetComponent<SpiritController> ();
 			_spiritController.Step = _stack;
 			var pos = playerController.transform.position;
-			pos.x = -3 + i * 3;
+			pos.x = -GameManager.SizeSquare + i * GameManager.SizeSquare;
 			pos.y = 0;
 			_gameObject.transform.position = pos;
 		}

@@ -38,17 +38,17 @@ public class BountyPassiveController : SkillController {
 		yield return new WaitForSeconds(.1f);
 		GameObject newBuff = null;
 		BuffPackController buffPackController = null;
-		bool isAvaible = false;
+		bool isAvailable = false;
 		// An existing "Bounty" entry is reused, so the icon is not duplicated.
 		for (int i=0; i< BuffPanel.transform.childCount; i++) {
 			newBuff = BuffPanel.transform.GetChild(i).gameObject;
 			buffPackController = BuffPanel.transform.GetChild(i).GetComponent<BuffPackController>();
 			if (buffPackController.NameBuff == "Bounty") {
-				isAvaible = true;
+				isAvailable = true;
 				break;
 			}
 		}
-		if (!isAvaible) {
+		if (!isAvailable) {
 			newBuff = ObjectPool.Instance.GetObjectForType("BuffPack");
 			buffPackController = newBuff.GetComponent<BuffPackController>();
 			buffPackController.isShowText = false;

@@ -11,7 +11,7 @@ public class ChaseEnemyController : EnemyController {
 	void OnEnable(){
 		// Reset here because pooled enemies are enabled again after dying.
 		IsDie=false;
-		StartCoroutine(MoveToWard());
+		StartCoroutine(MoveToward());
 		if (isChase) {
 			StartCoroutine (LookPlayer ());
 		}
@@ -21,7 +21,7 @@ public class ChaseEnemyController : EnemyController {
 	/// Waits 0.1 s, then flies forward for timeLife seconds (1.5 s at 3 units per second is about
 	/// 4.5 units), then bursts and returns to the pool.
 	/// </summary>
-	IEnumerator MoveToWard(){
+	IEnumerator MoveToward(){
 		yield return new WaitForSeconds (0.1f);
 		float t = timeLife;
 		while (t>0) {

@@ -31,16 +31,16 @@ public class HPAuraController : SkillController {
 		yield return new WaitForSeconds(.1f);
 		GameObject newBuff = null;
 		BuffPackController buffPackController = null;
-		bool isAvaible = false;
+		bool isAvailable = false;
 		for (int i=0; i< BuffPanel.transform.childCount; i++) {
 			newBuff = BuffPanel.transform.GetChild(i).gameObject;
 			buffPackController = BuffPanel.transform.GetChild(i).GetComponent<BuffPackController>();
 			if (buffPackController.NameBuff == "HPAura") {
-				isAvaible = true;
+				isAvailable = true;
 				break;
 			}
 		}
-		if (!isAvaible) {
+		if (!isAvailable) {
 			newBuff = ObjectPool.Instance.GetObjectForType("BuffPack");
 			buffPackController = newBuff.GetComponent<BuffPackController>();
 			buffPackController.isShowText = false;

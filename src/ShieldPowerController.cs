@@ -27,19 +27,19 @@ public class ShieldPowerController : CollectObjectController {
 	private void InvokeBuffPack () {
 		GameObject newBuff = null;
 		BuffPackController buffPackController = null;
-		bool isAvaible = false;
+		bool isAvailable = false;
 		// An existing "Shield" entry is reused, so repeated pickups update one icon instead of
 		// adding another.
 		for (int i=0; i< BuffPanel.transform.childCount; i++) {
 			newBuff = BuffPanel.transform.GetChild(i).gameObject;
 			buffPackController = BuffPanel.transform.GetChild(i).GetComponent<BuffPackController>();
 			if (buffPackController.NameBuff == "Shield") {
-				isAvaible = true;
+				isAvailable = true;
 				break;
 			}
 		}
 
-		if (!isAvaible) {
+		if (!isAvailable) {
 			newBuff = ObjectPool.Instance.GetObjectForType("BuffPack");
 			buffPackController = newBuff.GetComponent<BuffPackController>();
 			buffPackController.isShowText = true;
